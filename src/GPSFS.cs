@@ -1,0 +1,1435 @@
+namespace GMDL
+{
+    using System;
+    using System.Data;
+    using System.Drawing;
+    using System.IO;
+
+    /// <summary>
+    /// Packs a folder of scaled map tiles into the GPSFS container and reads it back. New-format
+    /// containers are split over GPSFS plus GPSFS1 to GPSFS4. Old-format containers are a single
+    /// GPSFS file.
+    /// </summary>
+    internal class GPSFS
+    {
+        /// <summary>
+        /// This is the number of files a new-format container is split over. Writers and cleanup
+        /// loops use it to name GPSFS1 up to GPSFS(num_files-1).
+        /// </summary>
+        private int num_files = 5;
+
+        /// <summary>
+        /// Builds a split container from
+        /// "&lt;n&gt;x/&lt;row&gt;/&lt;n&gt;x&lt;row&gt;&lt;col&gt;.&lt;ext&gt;" tiles. Returns
+        /// false without writing if the folder is missing or a GPSFS file already exists.
+        /// </summary>
+        public bool CreateGPSFS(string map_dir)
+        {
+            bool flag = true;
+            if (new DirectoryInfo(map_dir).Exists)
+            {
+                flag = true;
+            }
+            else
+            {
+                flag = false;
+            }
+
+            if (flag)
+            {
+                if (new FileInfo(map_dir + @"\GPSFS").Exists)
+                {
+                    flag = false;
+                }
+            }
+            bool result;
+            if (flag)
+            {
+                // FileMode.CreateNew throws if the file appeared after the check, so an existing
+                // container is never overwritten.
+                BinaryWriter binaryWriter = new BinaryWriter(new FileStream(map_dir + @"\GPSFS", FileMode.CreateNew));
+                try
+                {
+                    long use_z = -1L;
+                    long use_x = -1L;
+                    long max_zoom = 0L;
+                    long lat_lon_on = -1L;
+                    long gpsfs_total_tiles = -1L;
+                    DataTable dataTable = new DataTable();
+                    // When present, coords.txt holds three space-separated integers on its first
+                    // line. The header stores -1 for the first two when the file is absent, and
+                    // readers treat that as "no coordinates".
+                    if (new FileInfo(map_dir + @"\coords.txt").Exists)
+                    {
+                        StreamReader streamReader = new StreamReader(map_dir + @"\coords.txt");
+                        string text = streamReader.ReadLine();
+                        streamReader.Close();
+                        use_z = long.Parse(text.Substring(0, text.IndexOf(" ")));
+                        use_x = long.Parse(text.Substring(text.IndexOf(" ") + 1, text.IndexOf(" ", text.IndexOf(" ") + 1) - 1 - text.IndexOf(" ")));
+                        max_zoom = long.Parse(text.Substring(text.IndexOf(" ", text.IndexOf(" ") + 1) + 1, text.Length - 1 - text.IndexOf(" ", text.IndexOf(" ") + 1)));
+                    }
+
+                    int largest_scale;
+
+                    largest_scale = 0;
+                    // The largest "<n>x" folder sets the tile count for every level. Level n has
+                    // (largest*2/n) squared tiles.
+                    foreach (DirectoryInfo directoryInfo in new DirectoryInfo(map_dir).GetDirectories("*x"))
+                    {
+                        if (int.Parse(directoryInfo.Name.Replace("x", "")) > largest_scale)
+                        {
+                            largest_scale = int.Parse(directoryInfo.Name.Replace("x", ""));
+                        }
+                    }
+                    string text2 = "png";
+                    if (largest_scale > 0)
+                    {
+                        // The tile type is decided only by whether the largest level's row 000
+                        // holds any jpg. Otherwise png is assumed.
+                        if (new DirectoryInfo(new DirectoryInfo(map_dir).FullName + "/" + largest_scale.ToString() + "x/000").GetFiles("*.jpg").Length > 0)
+                        {
+                            text2 = "jpg";
+                        }
+                    }
+                    else
+                    {
+                        // Parsing this text always throws FormatException. This sends a folder
+                        // with no "<n>x" level into the catch, which deletes the partial output.
+                        largest_scale = int.Parse("Need an error thrown");
+                    }
+                    // The fourth header field records the tile type: 0 means png and any other
+                    // value means jpg.
+                    if (text2 == "png")
+                    {
+                        lat_lon_on = 0L;
+                    }
+                    else
+                    {
+                        lat_lon_on = 1L;
+                    }
+                    // Example: largest_scale 4 gives 64 + 16 + 4 = 84 tiles.
+                    gpsfs_total_tiles = TotalTiles(largest_scale);
+
+                    // BinaryWriter writes these ASCII chars as one byte each. The 8-byte tag plus
+                    // five 8-byte longs make the 48-byte header that all offsets below assume.
+                    // total_tiles lands at byte 40.
+                    binaryWriter.Write('G');
+                    binaryWriter.Write('P');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('F');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('V');
+                    binaryWriter.Write('0');
+                    binaryWriter.Write('1');
+                    binaryWriter.Write(use_z);
+                    binaryWriter.Write(use_x);
+                    binaryWriter.Write(max_zoom);
+                    binaryWriter.Write(lat_lon_on);
+                    binaryWriter.Write(gpsfs_total_tiles);
+                    dataTable.Columns.Add("Location", typeof(string));
+                    dataTable.Columns.Add("Size", typeof(int));
+                    dataTable.Columns.Add("IDXfile", typeof(int));
+                    dataTable.Columns.Add("IDXoffset", typeof(int));
+                    long gpsfs_total_file_size = 0L;
+                    // Order is level (1x, 2x, 4x...), then row, then column. Readers rebuild the
+                    // same order purely from the tile count, so changing it breaks every existing
+                    // container.
+                    for (int j = 1; j <= largest_scale; j *= 2)
+                    {
+                        for (int k = 0; k < largest_scale * 2 / j; k++)
+                        {
+
+                            int l = 0;
+                            while (l < largest_scale * 2 / j)
+                            {
+                                DataRow dataRow = dataTable.NewRow();
+                                FileInfo fileInfo = new FileInfo(map_dir + "/" + j.ToString() + "x/" + k.ToString("000") + "/" + j.ToString() + "x" + k.ToString("000") + l.ToString("000") + "." + text2);
+
+                                if (fileInfo.Exists)
+                                {
+                                    dataRow["Location"] = fileInfo.FullName;
+                                    dataRow["Size"] = fileInfo.Length;
+                                    gpsfs_total_file_size += fileInfo.Length;
+                                }
+                                else
+                                {
+                                    // Missing tiles still get a row so that index position always
+                                    // equals tile number.
+                                    dataRow["Location"] = "";
+                                    dataRow["Size"] = 0;
+                                }
+                                dataTable.Rows.Add(dataRow);
+                                l++;
+                            }
+                        }
+                    }
+
+                    // This sentinel stands for the 8-byte GPSFSEOF trailer. It gives the last real
+                    // tile a following index entry to measure its length against.
+                    DataRow dataRow2 = dataTable.NewRow();
+                    dataRow2["Location"] = "";
+                    dataRow2["Size"] = 8;
+                    dataTable.Rows.Add(dataRow2);
+                    // This local shadows the field. Here it counts the current output file, while
+                    // this.num_files stays the split limit.
+                    int num_files = 0;
+                    // Target bytes per output file. Example: 50 MB of tiles over 5 files gives a
+                    // 10 MB threshold. Offsets are Int32, so each file must stay below 2 GiB.
+                    int data_size = Convert.ToInt32(gpsfs_total_file_size / this.num_files);
+                    // The first tile starts after the header and (tiles + 1) 8-byte index entries.
+                    // Example: 84 tiles gives 48 + 85 * 8 = 728.
+                    int file_pos = 48 + (Convert.ToInt32(gpsfs_total_tiles) + 1) * 8;
+                    int last_size = 0;
+                    foreach (object obj in dataTable.Rows)
+                    {
+                        dataRow2 = (DataRow)obj;
+                        // A new file starts only between rows, never inside a tile, and never
+                        // beyond the last allowed file. The last file therefore takes any
+                        // overflow.
+                        if (file_pos > data_size && num_files + 1 < this.num_files)
+                        {
+                            file_pos = 0;
+                            num_files++;
+                        }
+                        dataRow2["IDXfile"] = num_files;
+                        // A missing tile stores minus the previous row's size, so a reader at the
+                        // tile before can still compute its length from the next entry. -1 marks a
+                        // missing tile that follows a missing or zero-size one.
+                        if ((string)dataRow2["Location"] == "")
+                        {
+                            if (last_size == 0)
+                            {
+                                dataRow2["IDXoffset"] = -1;
+                            }
+                            else
+                            {
+                                dataRow2["IDXoffset"] = -1 * last_size;
+                            }
+                        }
+                        else
+                        {
+                            // Offsets are relative to the start of the file named by IDXfile. A
+                            // tile that opens a new file gets offset 0, which readers treat as
+                            // present.
+                            dataRow2["IDXoffset"] = file_pos;
+                        }
+                        last_size = (int)dataRow2["Size"];
+                        file_pos += (int)dataRow2["Size"];
+                    }
+
+                    // The whole index is written before any tile data. The offsets computed above
+                    // therefore have to match the byte order of the data loop exactly.
+                    foreach (object obj2 in dataTable.Rows)
+                    {
+                        dataRow2 = (DataRow)obj2;
+                        binaryWriter.Write((int)dataRow2["IDXfile"]);
+                        binaryWriter.Write((int)dataRow2["IDXoffset"]);
+                    }
+                    num_files = 0;
+                    foreach (object obj3 in dataTable.Rows)
+                    {
+                        dataRow2 = (DataRow)obj3;
+                        // The sentinel and missing rows have empty locations, so only real tiles
+                        // are copied.
+                        if ((string)dataRow2["Location"] != "")
+                        {
+                            // Data files are switched in the same order the offsets were assigned,
+                            // so each tile lands at its recorded offset.
+                            if (num_files != (int)dataRow2["IDXfile"])
+                            {
+                                num_files = (int)dataRow2["IDXfile"];
+                                binaryWriter.Close();
+                                binaryWriter = new BinaryWriter(new FileStream(map_dir + "/GPSFS" + num_files.ToString(), FileMode.CreateNew));
+                            }
+
+                            binaryWriter.Write(File.ReadAllBytes((string)dataRow2["Location"]));
+                        }
+                    }
+
+                    // The trailer goes at the end of whichever file received the last tile. It
+                    // fills the 8 bytes reserved by the sentinel row.
+                    binaryWriter.Write('G');
+                    binaryWriter.Write('P');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('F');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('E');
+                    binaryWriter.Write('O');
+                    binaryWriter.Write('F');
+
+                    // Empty files are created for any unused split slots, so a container always
+                    // consists of exactly num_files files.
+                    num_files++;
+                    while (num_files < this.num_files)
+                    {
+                        binaryWriter.Close();
+                        binaryWriter = new BinaryWriter(new FileStream(map_dir + "/GPSFS" + num_files.ToString(), FileMode.CreateNew));
+                        num_files++;
+                    }
+                    binaryWriter.Close();
+                }
+                catch
+                {
+                    // On any failure, every container file is removed, so no partial container is
+                    // left to block a retry through the existence check.
+                    binaryWriter.Close();
+                    new FileInfo(map_dir + "/GPSFS").Delete();
+
+
+                    for (int k = 1; k < this.num_files; k++)
+                    {
+                        new FileInfo(map_dir + "/GPSFS" + k.ToString()).Delete();
+                    }
+                    flag = false;
+                }
+                result = flag;
+            }
+            else
+            {
+                result = flag;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Builds the same split format from a site tree laid out as "&lt;zoom
+        /// dir&gt;/&lt;x&gt;/&lt;y&gt;.&lt;ext&gt;". X and Y are tile coordinates at Zoom, and
+        /// Min_zoom selects the most detailed level to pack.
+        /// </summary>
+        public bool CreateGPSFSfromSite(string map_dir, int Zoom, int X, int Y, int Min_zoom, string Ext)
+        {
+            bool flag = true;
+            if (!new DirectoryInfo(map_dir).Exists)
+            {
+                flag = false;
+            }
+            else if (new FileInfo(map_dir + @"\GPSFS").Exists)
+            {
+                flag = false;
+            }
+            if (flag)
+            {
+                BinaryWriter binaryWriter = new BinaryWriter(new FileStream(map_dir + @"\GPSFS", FileMode.CreateNew));
+                try
+                {
+                    DataTable dataTable = new DataTable();
+                    // The start tile is scaled down to Min_zoom coordinates. Example: Zoom 10,
+                    // Min_zoom 12, X 5 gives 5 * 2^-2, and Convert.ToInt64 rounds 1.25 to 1.
+                    long start_x = Convert.ToInt64(X * Math.Pow(2.0, (double)(Zoom - Min_zoom)));
+                    long start_y = Convert.ToInt64(Y * Math.Pow(2.0, (double)(Zoom - Min_zoom)));
+                    long min_zoom = Min_zoom;
+                    // Example: Zoom 12, Min_zoom 10 gives largest_scale 4, so the finest level is
+                    // 8x8 tiles.
+                    int largest_scale = Convert.ToInt32(Math.Pow(2.0, (double)(Zoom - Min_zoom)));
+                    string tileType = Ext;
+                    long lat_lon_on;
+                    if (tileType == "png")
+                    {
+                        lat_lon_on = 0L;
+                    }
+                    else
+                    {
+                        lat_lon_on = 1L;
+                    }
+                    long gpsfs_total_tiles = TotalTiles(largest_scale);
+
+                    binaryWriter.Write('G');
+                    binaryWriter.Write('P');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('F');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('V');
+                    binaryWriter.Write('0');
+                    binaryWriter.Write('1');
+                    // The start x, start y and Min_zoom take the header slots that coords.txt
+                    // fills in CreateGPSFS. The site extractor reads them back as x, y and zoom.
+                    binaryWriter.Write(start_x);
+                    binaryWriter.Write(start_y);
+                    binaryWriter.Write(min_zoom);
+                    binaryWriter.Write(lat_lon_on);
+                    binaryWriter.Write(gpsfs_total_tiles);
+                    dataTable.Columns.Add("Location", typeof(string));
+                    dataTable.Columns.Add("Size", typeof(int));
+                    dataTable.Columns.Add("IDXfile", typeof(int));
+                    dataTable.Columns.Add("IDXoffset", typeof(int));
+                    long gpsfs_total_file_size = 0L;
+                    int tile_x = Convert.ToInt32(start_x);
+                    int tile_y = Convert.ToInt32(start_y);
+                    // Directory names count down from 17. The finest level uses 17 - Min_zoom, and
+                    // each coarser level is one lower.
+                    int zoom_dir = 17 - Min_zoom;
+                    for (int scale = 1; scale <= largest_scale; scale *= 2)
+                    {
+                        for (int row = 0; row < largest_scale * 2 / scale; row++)
+                        {
+                            for (int col = 0; col < largest_scale * 2 / scale; col++)
+                            {
+                                DataRow dataRow = dataTable.NewRow();
+                                FileInfo fileInfo = new FileInfo(map_dir + "/" + zoom_dir.ToString() + "/" + (tile_x + col).ToString() + "/" + (tile_y + row).ToString() + "." + tileType);
+                                if (fileInfo.Exists)
+                                {
+                                    dataRow["Location"] = fileInfo.FullName;
+                                    dataRow["Size"] = fileInfo.Length;
+                                    gpsfs_total_file_size += fileInfo.Length;
+                                }
+                                else
+                                {
+                                    dataRow["Location"] = "";
+                                    dataRow["Size"] = 0;
+                                }
+                                dataTable.Rows.Add(dataRow);
+                            }
+                        }
+                        // Halving moves the origin to the parent tile at the next coarser level.
+                        tile_x /= 2;
+                        tile_y /= 2;
+                        zoom_dir--;
+                    }
+
+                    DataRow endRow = dataTable.NewRow();
+                    endRow["Location"] = "";
+                    endRow["Size"] = 8;
+                    dataTable.Rows.Add(endRow);
+                    int file_index = 0;
+                    // The split and offset rules are the same as in CreateGPSFS, since the same
+                    // readers serve both.
+                    int data_size = Convert.ToInt32(gpsfs_total_file_size / num_files);
+                    int file_pos = 48 + (Convert.ToInt32(gpsfs_total_tiles) + 1) * 8;
+                    int last_size = 0;
+                    foreach (DataRow tileRow in dataTable.Rows)
+                    {
+                        if (file_pos > data_size && file_index + 1 < num_files)
+                        {
+                            file_pos = 0;
+                            file_index++;
+                        }
+                        tileRow["IDXfile"] = file_index;
+                        if ((string)tileRow["Location"] == "")
+                        {
+                            if (last_size == 0)
+                            {
+                                tileRow["IDXoffset"] = -1;
+                            }
+                            else
+                            {
+                                tileRow["IDXoffset"] = -1 * last_size;
+                            }
+                        }
+                        else
+                        {
+                            tileRow["IDXoffset"] = file_pos;
+                        }
+                        last_size = (int)tileRow["Size"];
+                        file_pos += (int)tileRow["Size"];
+                    }
+
+                    foreach (DataRow tileRow in dataTable.Rows)
+                    {
+                        binaryWriter.Write((int)tileRow["IDXfile"]);
+                        binaryWriter.Write((int)tileRow["IDXoffset"]);
+                    }
+                    file_index = 0;
+                    foreach (DataRow tileRow in dataTable.Rows)
+                    {
+                        if ((string)tileRow["Location"] != "")
+                        {
+                            if (file_index != (int)tileRow["IDXfile"])
+                            {
+                                file_index = (int)tileRow["IDXfile"];
+                                binaryWriter.Close();
+                                binaryWriter = new BinaryWriter(new FileStream(map_dir + "/GPSFS" + file_index.ToString(), FileMode.CreateNew));
+                            }
+                            binaryWriter.Write(File.ReadAllBytes((string)tileRow["Location"]));
+                        }
+                    }
+
+                    binaryWriter.Write('G');
+                    binaryWriter.Write('P');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('F');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('E');
+                    binaryWriter.Write('O');
+                    binaryWriter.Write('F');
+
+                    file_index++;
+                    while (file_index < num_files)
+                    {
+                        binaryWriter.Close();
+                        binaryWriter = new BinaryWriter(new FileStream(map_dir + "/GPSFS" + file_index.ToString(), FileMode.CreateNew));
+                        file_index++;
+                    }
+                    binaryWriter.Close();
+                }
+                catch
+                {
+                    binaryWriter.Close();
+                    new FileInfo(map_dir + "/GPSFS").Delete();
+                    for (int k = 1; k < num_files; k++)
+                    {
+                        new FileInfo(map_dir + "/GPSFS" + k.ToString()).Delete();
+                    }
+                    flag = false;
+                }
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Writes the single-file layout. Each index entry is one 8-byte long absolute position
+        /// instead of a file number and offset pair.
+        /// </summary>
+        public bool CreateOldGPSFS(string map_dir)
+        {
+            bool flag = true;
+            if (!new DirectoryInfo(map_dir).Exists)
+            {
+                flag = false;
+            }
+            else if (new FileInfo(map_dir + @"\GPSFS").Exists)
+            {
+                flag = false;
+            }
+            if (flag)
+            {
+                BinaryWriter binaryWriter = new BinaryWriter(new FileStream(map_dir + @"\GPSFS", FileMode.CreateNew));
+                try
+                {
+                    long use_z = -1L;
+                    long use_x = -1L;
+                    long max_zoom = 0L;
+                    long lat_lon_on = -1L;
+                    long gpsfs_total_tiles = -1L;
+                    DataTable dataTable = new DataTable();
+                    if (new FileInfo(map_dir + @"\coords.txt").Exists)
+                    {
+                        StreamReader streamReader = new StreamReader(map_dir + @"\coords.txt");
+                        string text = streamReader.ReadLine();
+                        streamReader.Close();
+                        use_z = long.Parse(text.Substring(0, text.IndexOf(" ")));
+                        use_x = long.Parse(text.Substring(text.IndexOf(" ") + 1, text.IndexOf(" ", text.IndexOf(" ") + 1) - 1 - text.IndexOf(" ")));
+                        max_zoom = long.Parse(text.Substring(text.IndexOf(" ", text.IndexOf(" ") + 1) + 1, text.Length - 1 - text.IndexOf(" ", text.IndexOf(" ") + 1)));
+                    }
+
+                    int largest_scale = 0;
+                    foreach (DirectoryInfo directoryInfo in new DirectoryInfo(map_dir).GetDirectories("*x"))
+                    {
+                        if (int.Parse(directoryInfo.Name.Replace("x", "")) > largest_scale)
+                        {
+                            largest_scale = int.Parse(directoryInfo.Name.Replace("x", ""));
+                        }
+                    }
+                    string tileType = "png";
+                    if (largest_scale > 0)
+                    {
+                        if (new DirectoryInfo(new DirectoryInfo(map_dir).FullName + "/" + largest_scale.ToString() + "x/000").GetFiles("*.jpg").Length > 0)
+                        {
+                            tileType = "jpg";
+                        }
+                    }
+                    else
+                    {
+                        largest_scale = int.Parse("Need an error thrown");
+                    }
+                    if (tileType == "png")
+                    {
+                        lat_lon_on = 0L;
+                    }
+                    else
+                    {
+                        lat_lon_on = 1L;
+                    }
+                    gpsfs_total_tiles = TotalTiles(largest_scale);
+
+                    binaryWriter.Write('G');
+                    binaryWriter.Write('P');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('F');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('V');
+                    binaryWriter.Write('0');
+                    binaryWriter.Write('1');
+                    binaryWriter.Write(use_z);
+                    binaryWriter.Write(use_x);
+                    binaryWriter.Write(max_zoom);
+                    binaryWriter.Write(lat_lon_on);
+                    binaryWriter.Write(gpsfs_total_tiles);
+                    dataTable.Columns.Add("Location", typeof(string));
+                    // This table uses long columns because positions here are absolute within one
+                    // file.
+                    dataTable.Columns.Add("Size", typeof(long));
+                    dataTable.Columns.Add("Position", typeof(long));
+                    dataTable.Columns.Add("IDX", typeof(long));
+                    DataRow previousRow = dataTable.NewRow();
+                    previousRow["Size"] = 0;
+                    // The seed row holds no tile. It only places the first tile at 48 + (tiles +
+                    // 1) * 8.
+                    previousRow["Position"] = 48L + (gpsfs_total_tiles + 1L) * 8L;
+                    for (int scale = 1; scale <= largest_scale; scale *= 2)
+                    {
+                        for (int row = 0; row < largest_scale * 2 / scale; row++)
+                        {
+                            for (int col = 0; col < largest_scale * 2 / scale; col++)
+                            {
+                                DataRow dataRow = dataTable.NewRow();
+                                FileInfo fileInfo = new FileInfo(map_dir + "/" + scale.ToString() + "x/" + row.ToString("000") + "/" + scale.ToString() + "x" + row.ToString("000") + col.ToString("000") + "." + tileType);
+                                // Each position is the previous position plus the previous size.
+                                // Missing tiles have size 0, so they do not advance the position.
+                                dataRow["Position"] = (long)previousRow["Position"] + (long)previousRow["Size"];
+                                if (fileInfo.Exists)
+                                {
+                                    dataRow["Location"] = fileInfo.FullName;
+                                    dataRow["Size"] = fileInfo.Length;
+                                    dataRow["IDX"] = (long)dataRow["Position"];
+                                }
+                                else
+                                {
+                                    dataRow["Location"] = "";
+                                    dataRow["Size"] = 0;
+                                    // A missing tile stores minus the previous size, or -1 when
+                                    // that is 0, matching the rule used by the split format.
+                                    dataRow["IDX"] = (long)previousRow["Size"] * -1L;
+                                    if ((long)dataRow["IDX"] == 0L)
+                                    {
+                                        dataRow["IDX"] = -1;
+                                    }
+                                }
+                                // Index entries are written while scanning, which works because
+                                // every position is known before any data is written.
+                                binaryWriter.Write((long)dataRow["IDX"]);
+                                previousRow = dataRow;
+                                dataTable.Rows.Add(dataRow);
+                            }
+                        }
+                    }
+                    DataRow endRow = dataTable.NewRow();
+                    endRow["Location"] = "";
+                    endRow["Size"] = 8;
+                    // The end entry points at the GPSFSEOF trailer so the last tile's length can
+                    // be computed.
+                    endRow["Position"] = (long)previousRow["Position"] + (long)previousRow["Size"];
+                    endRow["IDX"] = (long)endRow["Position"];
+                    binaryWriter.Write((long)endRow["IDX"]);
+                    foreach (DataRow tileRow in dataTable.Rows)
+                    {
+                        if ((string)tileRow["Location"] != "")
+                        {
+                            binaryWriter.Write(File.ReadAllBytes((string)tileRow["Location"]));
+                        }
+                    }
+                    binaryWriter.Write('G');
+                    binaryWriter.Write('P');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('F');
+                    binaryWriter.Write('S');
+                    binaryWriter.Write('E');
+                    binaryWriter.Write('O');
+                    binaryWriter.Write('F');
+                    binaryWriter.Close();
+                }
+                catch
+                {
+                    binaryWriter.Close();
+                    new FileInfo(map_dir + "/GPSFS").Delete();
+                    flag = false;
+                }
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Counts tiles for levels 1, 2, 4... up to top_dir. Level n has (2 * top_dir / n) squared
+        /// tiles, summed finest first. Example: 4 gives 64 + 16 + 4 = 84, and 0 gives 0.
+        /// </summary>
+        public long TotalTiles(int top_dir)
+        {
+            long num = 0L;
+            int i = 1;
+            int num2 = 2;
+            while (i <= top_dir)
+            {
+                num += (long)(num2 * num2);
+                i *= 2;
+                num2 *= 2;
+            }
+            return num;
+        }
+
+        /// <summary>
+        /// Reads tile tile_num counted from the end of the index, where 1 is the sentinel entry.
+        /// Returns a 1x1 bitmap if anything fails.
+        /// </summary>
+        public Bitmap GetGPSFStileReverse(string map_dir, int tile_num)
+        {
+            int offset;
+            int val1, val2;
+            Bitmap result = new Bitmap(1, 1);
+            BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
+            try
+            {
+                binaryReader.BaseStream.Position = 40L;
+                int num = Convert.ToInt32(binaryReader.ReadInt64());
+                // Example: with 84 tiles, tile_num 84 reads entry 0, the first tile.
+                int position = 48 + (num - tile_num) * 8;
+                binaryReader.BaseStream.Position = position;
+                // The entry holds the file number then the offset. The next two ints are the
+                // following entry, of which only the offset is used.
+                offset = binaryReader.ReadInt32();
+                val1 = binaryReader.ReadInt32();
+                binaryReader.ReadInt32();
+                val2 = binaryReader.ReadInt32();
+                if (offset != 0)
+                {
+                    binaryReader.Close();
+                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + offset.ToString(), FileMode.Open));
+                }
+                // A negative next offset holds this tile's size. A positive one is the next start.
+                // Zero means the next tile opens a new file, so this tile runs to the end of its
+                // file.
+                if (val2 < 0)
+                {
+                    val2 = val2 * -1;
+                }
+                else if (val2 > 0)
+                {
+                    val2 -= val1;
+                }
+                else
+                {
+                    val2 = Convert.ToInt32(binaryReader.BaseStream.Length) - val1;
+                }
+                binaryReader.BaseStream.Position = val1;
+                result = new Bitmap(new MemoryStream(binaryReader.ReadBytes(val2)));
+                binaryReader.Close();
+            }
+            catch
+            {
+                try
+                {
+                    binaryReader.Close();
+                }
+                catch
+                {
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads tile tile_num counted from 1 at the start of the index. The same size rules and
+        /// failure result as the reverse reader apply.
+        /// </summary>
+        public Bitmap GetGPSFStile(string map_dir, int tile_num)
+        {
+            int offset = 48 + (tile_num - 1) * 8;
+            int val1, val2;
+            Bitmap result = new Bitmap(1, 1);
+            BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
+            try
+            {
+                binaryReader.BaseStream.Position = offset;
+                val1 = binaryReader.ReadInt32();
+                val2 = binaryReader.ReadInt32();
+                binaryReader.ReadInt32();
+                offset = binaryReader.ReadInt32();
+                if (val1 != 0)
+                {
+                    binaryReader.Close();
+                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + val1.ToString(), FileMode.Open));
+                }
+                if (offset < 0)
+                {
+                    offset = offset * -1;
+                }
+                else if (offset > 0)
+                {
+                    offset -= val2;
+                }
+                else
+                {
+                    offset = Convert.ToInt32(binaryReader.BaseStream.Length) - val2;
+                }
+                binaryReader.BaseStream.Position = val2;
+                result = new Bitmap(new MemoryStream(binaryReader.ReadBytes(offset)));
+                binaryReader.Close();
+            }
+            catch
+            {
+                try
+                {
+                    binaryReader.Close();
+                }
+                catch
+                {
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Unpacks a split container into GPSFS_Extracted in the "&lt;n&gt;x" folder layout. Any
+        /// failure removes the whole extracted folder.
+        /// </summary>
+        public bool ExtractGPSFS(string map_dir)
+        {
+            bool flag = true;
+            if (!new DirectoryInfo(map_dir).Exists)
+            {
+                flag = false;
+            }
+            else if (!new FileInfo(map_dir + @"\GPSFS").Exists)
+            {
+                flag = false;
+            }
+            DirectoryInfo directoryInfo = new DirectoryInfo(map_dir + @"\GPSFS_Extracted");
+            if (directoryInfo.Exists)
+            {
+                flag = false;
+            }
+            if (flag)
+            {
+                BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
+                try
+                {
+                    directoryInfo.Create();
+                    string text = "";
+                    long num = -1L;
+                    long num2 = -1L;
+                    long num3 = 0L;
+                    long num4 = -1L;
+                    long num5 = -1L;
+                    // The eight tag bytes are read and not checked.
+                    text += binaryReader.ReadChar();
+                    text += binaryReader.ReadChar();
+                    text += binaryReader.ReadChar();
+                    text += binaryReader.ReadChar();
+                    text += binaryReader.ReadChar();
+                    text += binaryReader.ReadChar();
+                    text += binaryReader.ReadChar();
+                    text += binaryReader.ReadChar();
+                    num = binaryReader.ReadInt64();
+                    num2 = binaryReader.ReadInt64();
+                    num3 = binaryReader.ReadInt64();
+                    num4 = binaryReader.ReadInt64();
+                    num5 = binaryReader.ReadInt64();
+                    // coords.txt is rewritten only when the header holds real coordinates and not
+                    // the -1 placeholders.
+                    if (num >= 0L && num2 >= 0L)
+                    {
+                        StreamWriter streamWriter = new StreamWriter(map_dir + @"/GPSFS_Extracted/coords.txt");
+                        streamWriter.WriteLine(string.Concat(new string[]
+                        {
+                            num.ToString(),
+                            " ",
+                            num2.ToString(),
+                            " ",
+                            num3.ToString()
+                        }));
+                        streamWriter.Close();
+                    }
+                    string text2;
+                    if (num4 == 0L)
+                    {
+                        text2 = "png";
+                    }
+                    else
+                    {
+                        text2 = "jpg";
+                    }
+                    DataTable dataTable = new DataTable();
+                    dataTable.Columns.Add("Location", typeof(string));
+                    dataTable.Columns.Add("IDXfile", typeof(int));
+                    dataTable.Columns.Add("IDXoffset", typeof(int));
+                    int num6 = 0;
+                    int num7 = 0;
+                    // Recovers largest_scale by trying 1, 2, 3... until TotalTiles reaches the
+                    // stored count. Example: 84 gives 4, since 3 and 4 both give 84 but 4 is
+                    // reached first.
+                    while (num7 < num5)
+                    {
+                        num6++;
+                        num7 = Convert.ToInt32(this.TotalTiles(num6));
+                    }
+                    int num8 = 1;
+                    while (num8 <= num6)
+                    {
+                        new DirectoryInfo(map_dir + @"/GPSFS_Extracted/" + num8.ToString() + "x").Create();
+                        for (int i = 0; i < num6 * 2 / num8; i++)
+                        {
+                            new DirectoryInfo(string.Concat(new string[]
+                            {
+                                map_dir,
+                                @"/GPSFS_Extracted/",
+                                num8.ToString(),
+                                "x/",
+                                i.ToString("000")
+                            })).Create();
+                            int num9 = 0;
+                            while (num9 < num6 * 2 / num8)
+                            {
+                                DataRow dataRow = dataTable.NewRow();
+                                dataRow["Location"] = string.Concat(new string[]
+                                {
+                                    map_dir,
+                                    @"/GPSFS_Extracted/",
+                                    num8.ToString(),
+                                    "x/",
+                                    i.ToString("000"),
+                                    "/",
+                                    num8.ToString(),
+                                    "x",
+                                    i.ToString("000"),
+                                    num9.ToString("000"),
+                                    ".",
+                                    text2
+                                });
+                                // The index is read in the same level, row, column order it was
+                                // written, so each entry pairs with its path.
+                                dataRow["IDXfile"] = binaryReader.ReadInt32();
+                                dataRow["IDXoffset"] = binaryReader.ReadInt32();
+                                dataTable.Rows.Add(dataRow);
+                                num9++;
+                            }
+                        }
+                        num8 *= 2;
+                    }
+                    DataRow dataRow2 = dataTable.NewRow();
+                    dataRow2["Location"] = "";
+                    dataRow2["IDXfile"] = binaryReader.ReadInt32();
+                    dataRow2["IDXoffset"] = binaryReader.ReadInt32();
+                    dataTable.Rows.Add(dataRow2);
+                    int num10 = 0;
+                    // The reader is still positioned just after the index in GPSFS, which is where
+                    // the first tile starts. Tiles are read sequentially, so no seeking is needed.
+                    for (int j = 0; j < num5; j++)
+                    {
+                        // Offsets of 0 or more are real tiles, and 0 is a tile that opens a new
+                        // file.
+                        if ((int)dataTable.Rows[j]["IDXoffset"] >= 0)
+                        {
+                            int num11;
+                            if ((int)dataTable.Rows[j + 1]["IDXoffset"] > 0)
+                            {
+                                num11 = (int)dataTable.Rows[j + 1]["IDXoffset"] - (int)dataTable.Rows[j]["IDXoffset"];
+                            }
+                            else if ((int)dataTable.Rows[j + 1]["IDXoffset"] < 0)
+                            {
+                                num11 = (int)dataTable.Rows[j + 1]["IDXoffset"] * -1;
+                            }
+                            else
+                            {
+                                num11 = Convert.ToInt32(binaryReader.BaseStream.Length) - (int)dataTable.Rows[j]["IDXoffset"];
+                            }
+                            // Moving to the next data file starts reading at its byte 0, which
+                            // matches offset 0 for the first tile there.
+                            if (num10 != (int)dataTable.Rows[j]["IDXfile"])
+                            {
+                                num10 = (int)dataTable.Rows[j]["IDXfile"];
+                                binaryReader.Close();
+                                binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + num10.ToString(), FileMode.Open));
+                            }
+                            File.WriteAllBytes((string)dataTable.Rows[j]["Location"], binaryReader.ReadBytes(Convert.ToInt32(num11)));
+                        }
+                    }
+                    // Row folders whose tiles were all missing are removed after extraction.
+                    foreach (DirectoryInfo directoryInfo2 in new DirectoryInfo(map_dir + @"/GPSFS_Extracted").GetDirectories())
+                    {
+                        foreach (DirectoryInfo directoryInfo3 in directoryInfo2.GetDirectories())
+                        {
+                            if (directoryInfo3.GetFiles().Length == 0)
+                            {
+                                directoryInfo3.Delete();
+                            }
+                        }
+                    }
+                }
+                catch
+                {
+                    directoryInfo.Delete(true);
+                    flag = false;
+                }
+                binaryReader.Close();
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Unpacks a single-file container. Entries are absolute longs, so no file switching
+        /// occurs.
+        /// </summary>
+        public bool ExtractOldGPSFS(string map_dir)
+        {
+            bool flag = true;
+            if (!new DirectoryInfo(map_dir).Exists)
+            {
+                flag = false;
+            }
+            else if (!new FileInfo(map_dir + @"\GPSFS").Exists)
+            {
+                flag = false;
+            }
+            DirectoryInfo extractDir = new DirectoryInfo(map_dir + @"\GPSFS_Extracted");
+            if (extractDir.Exists)
+            {
+                flag = false;
+            }
+            if (flag)
+            {
+                BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
+                try
+                {
+                    extractDir.Create();
+                    string header = "";
+                    long start_x = -1L;
+                    long start_y = -1L;
+                    long min_zoom = 0L;
+                    long lat_lon_on = -1L;
+                    long total_tiles = -1L;
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    start_x = binaryReader.ReadInt64();
+                    start_y = binaryReader.ReadInt64();
+                    min_zoom = binaryReader.ReadInt64();
+                    lat_lon_on = binaryReader.ReadInt64();
+                    total_tiles = binaryReader.ReadInt64();
+                    if (start_x >= 0L && start_y >= 0L)
+                    {
+                        StreamWriter streamWriter = new StreamWriter(map_dir + @"/GPSFS_Extracted/coords.txt");
+                        streamWriter.WriteLine(start_x.ToString() + " " + start_y.ToString() + " " + min_zoom.ToString());
+                        streamWriter.Close();
+                    }
+                    string tileType;
+                    if (lat_lon_on == 0L)
+                    {
+                        tileType = "png";
+                    }
+                    else
+                    {
+                        tileType = "jpg";
+                    }
+                    DataTable dataTable = new DataTable();
+                    dataTable.Columns.Add("Location", typeof(string));
+                    dataTable.Columns.Add("Size", typeof(long));
+                    dataTable.Columns.Add("Position", typeof(long));
+                    dataTable.Columns.Add("IDX", typeof(long));
+                    int largest_scale = 0;
+                    int tile_count = 0;
+                    while (tile_count < total_tiles)
+                    {
+                        largest_scale++;
+                        tile_count = Convert.ToInt32(this.TotalTiles(largest_scale));
+                    }
+                    for (int scale = 1; scale <= largest_scale; scale *= 2)
+                    {
+                        new DirectoryInfo(map_dir + @"/GPSFS_Extracted/" + scale.ToString() + "x").Create();
+                        for (int row = 0; row < largest_scale * 2 / scale; row++)
+                        {
+                            new DirectoryInfo(map_dir + @"/GPSFS_Extracted/" + scale.ToString() + "x/" + row.ToString("000")).Create();
+                            for (int col = 0; col < largest_scale * 2 / scale; col++)
+                            {
+                                DataRow dataRow = dataTable.NewRow();
+                                dataRow["Location"] = map_dir + @"/GPSFS_Extracted/" + scale.ToString() + "x/" + row.ToString("000") + "/" + scale.ToString() + "x" + row.ToString("000") + col.ToString("000") + "." + tileType;
+                                dataRow["IDX"] = binaryReader.ReadInt64();
+                                dataTable.Rows.Add(dataRow);
+                            }
+                        }
+                    }
+                    DataRow endRow = dataTable.NewRow();
+                    endRow["IDX"] = binaryReader.ReadInt64();
+                    dataTable.Rows.Add(endRow);
+                    for (int j = 0; j < total_tiles; j++)
+                    {
+                        // Positions are always at least 48 here, so only values above 0 mark a
+                        // present tile.
+                        if ((long)dataTable.Rows[j]["IDX"] > 0L)
+                        {
+                            long size;
+                            if ((long)dataTable.Rows[j + 1]["IDX"] > 0L)
+                            {
+                                size = (long)dataTable.Rows[j + 1]["IDX"] - (long)dataTable.Rows[j]["IDX"];
+                            }
+                            else
+                            {
+                                // The next entry is either a later position or minus this tile's
+                                // size. Missing-tile entries never hold 0.
+                                size = (long)dataTable.Rows[j + 1]["IDX"] * -1L;
+                            }
+                            File.WriteAllBytes((string)dataTable.Rows[j]["Location"], binaryReader.ReadBytes(Convert.ToInt32(size)));
+                        }
+                    }
+                    foreach (DirectoryInfo scaleDir in new DirectoryInfo(map_dir + @"/GPSFS_Extracted").GetDirectories())
+                    {
+                        foreach (DirectoryInfo rowDir in scaleDir.GetDirectories())
+                        {
+                            if (rowDir.GetFiles().Length == 0)
+                            {
+                                rowDir.Delete();
+                            }
+                        }
+                    }
+                }
+                catch
+                {
+                    extractDir.Delete(true);
+                    flag = false;
+                }
+                binaryReader.Close();
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Converts a split container into a "tiles/&lt;zoom
+        /// dir&gt;/&lt;x&gt;/&lt;y&gt;.&lt;ext&gt;" tree and optionally writes a flat KML overlay
+        /// and super-overlay files. create_files writes every tile. only_specified writes only zoom
+        /// one_zoom.
+        /// </summary>
+        public bool ExtractGPSFStoSiteDir(string map_dir, bool create_files, bool only_specified, bool create_overlay, bool create_overlay_only_bottom, string pre_path, int one_zoom, bool super_overlay)
+        {
+            GEsuperOverlay gesuperOverlay = new GEsuperOverlay();
+            // The overlay file is named "overlay <one_zoom>.kml" for a bottom-only overlay and
+            // "overlay all.kml" otherwise. The cleanup paths below rebuild the same name.
+            string combinedZoomString = " " + one_zoom.ToString();
+            if (!create_overlay_only_bottom)
+            {
+                combinedZoomString = " all";
+            }
+            bool flag = true;
+            if (!new DirectoryInfo(map_dir).Exists)
+            {
+                flag = false;
+            }
+            else if (!new FileInfo(map_dir + @"/GPSFS").Exists)
+            {
+                flag = false;
+            }
+            // An existing tiles folder blocks the run only when every tile is to be written.
+            DirectoryInfo directoryInfo = new DirectoryInfo(map_dir + @"\tiles");
+            if (create_files)
+            {
+                if (directoryInfo.Exists)
+                {
+                    flag = false;
+                }
+            }
+            if (flag)
+            {
+                // The writer is opened up front so the catch can always close it. It is closed and
+                // its file deleted at once when no overlay is wanted.
+                StreamWriter streamWriter = new StreamWriter(map_dir + @"/overlay" + combinedZoomString + ".kml");
+                BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
+                LatLonXYcalcs latLonXYcalcs = new LatLonXYcalcs();
+                try
+                {
+                    if (create_files || only_specified)
+                    {
+                        directoryInfo.Create();
+                    }
+                    if (create_overlay)
+                    {
+                        // The overlay name is the last path segment of map_dir without a trailing
+                        // backslash or a leading underscore.
+                        string text = map_dir;
+                        if (text.EndsWith(@"\"))
+                        {
+                            text = text.Substring(0, text.Length - 1);
+                        }
+                        if (text.IndexOf(@"\") != -1)
+                        {
+                            text = text.Substring(text.LastIndexOf(@"\") + 1, text.Length - 1 - text.LastIndexOf(@"\"));
+                        }
+                        if (text.StartsWith("_"))
+                        {
+                            text = text.Substring(1, text.Length - 1);
+                        }
+                        streamWriter.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
+                        streamWriter.WriteLine("<kml xmlns=\"http://earth.google.com/kml/2.1\">");
+                        streamWriter.WriteLine("<Folder>");
+                        streamWriter.WriteLine("<name>" + text + "</name>");
+                        streamWriter.WriteLine("<description>" + (pre_path + " tile overlay").Trim() + "</description>");
+                    }
+                    else
+                    {
+                        streamWriter.Close();
+                        new FileInfo(map_dir + @"/overlay" + combinedZoomString + ".kml").Delete();
+                    }
+                    string a = "";
+                    long num = -1L;
+                    long num2 = -1L;
+                    long num3 = 0L;
+                    long num4 = -1L;
+                    long num5 = -1L;
+                    a += binaryReader.ReadChar();
+                    a += binaryReader.ReadChar();
+                    a += binaryReader.ReadChar();
+                    a += binaryReader.ReadChar();
+                    a += binaryReader.ReadChar();
+                    a += binaryReader.ReadChar();
+                    a += binaryReader.ReadChar();
+                    a += binaryReader.ReadChar();
+                    num = binaryReader.ReadInt64();
+                    num2 = binaryReader.ReadInt64();
+                    num3 = binaryReader.ReadInt64();
+                    num4 = binaryReader.ReadInt64();
+                    num5 = binaryReader.ReadInt64();
+                    int num6 = 0;
+                    int num7 = 0;
+                    // Without coordinates, tiles are numbered from x 0, y 0.
+                    if (num >= 0L && num2 >= 0L)
+                    {
+                        num6 = Convert.ToInt32(num);
+                        num7 = Convert.ToInt32(num2);
+                    }
+
+                    string text2 = "jpg";
+                    if (num4 == 0L)
+                    {
+                        text2 = "png";
+                    }
+
+                    string imageType = "iGESO" + text2 + map_dir;
+
+                    DataTable dataTable = new DataTable();
+                    dataTable.Columns.Add("Location", typeof(string));
+                    dataTable.Columns.Add("IDXfile", typeof(int));
+                    dataTable.Columns.Add("IDXoffset", typeof(int));
+                    dataTable.Columns.Add("x", typeof(int));
+                    dataTable.Columns.Add("y", typeof(int));
+                    dataTable.Columns.Add("z", typeof(int));
+                    dataTable.Columns.Add("path", typeof(string));
+                    int num8 = 0;
+                    int num9 = 0;
+                    while (num9 < num5)
+                    {
+                        num8++;
+                        num9 = Convert.ToInt32(this.TotalTiles(num8));
+                    }
+                    // Without coordinates, the finest directory is log2(largest_scale) + 1.
+                    // Example: largest 4 gives 3. With coordinates it is 17 minus the stored zoom.
+                    int num10 = 0;
+                    while ((int)Math.Pow(2.0, (double)num10) != num8)
+                    {
+                        num10++;
+                    }
+                    num10++;
+                    if (num >= 0L && num2 >= 0L)
+                    {
+                        num10 = 17 - Convert.ToInt32(num3);
+                    }
+                    int num11 = 1;
+                    while (num11 <= num8)
+                    {
+                        // A level's directory is made when all tiles are written, or when it is
+                        // the one zoom requested. Zoom is 17 minus the directory number.
+                        if (create_files || (only_specified && 17 - num10 == one_zoom))
+                        {
+                            new DirectoryInfo(map_dir + @"/tiles/" + num10.ToString()).Create();
+                        }
+                        bool flag3 = true;
+                        for (int i = 0; i < num8 * 2 / num11; i++)
+                        {
+                            int num12 = 0;
+                            while (num12 < num8 * 2 / num11)
+                            {
+                                // Column folders depend only on x, so they are created during the
+                                // first row pass only.
+                                if ((create_files || (only_specified && 17 - num10 == one_zoom)) && flag3)
+                                {
+                                    new DirectoryInfo(string.Concat(new string[]
+                                    {
+                                    map_dir,
+                                    @"/tiles/",
+                                    num10.ToString(),
+                                    "/",
+                                    (num6 + num12).ToString()
+                                    })).Create();
+                                }
+                                DataRow dataRow = dataTable.NewRow();
+                                dataRow["Location"] = string.Concat(new string[]
+                                {
+                                    map_dir,
+                                    @"/tiles/",
+                                    num10.ToString(),
+                                    "/",
+                                    (num6 + num12).ToString(),
+                                    "/",
+                                    (num7 + i).ToString(),
+                                    ".",
+                                    text2
+                                });
+
+                                dataRow["IDXfile"] = binaryReader.ReadInt32();
+                                dataRow["IDXoffset"] = binaryReader.ReadInt32();
+                                // Tile coordinates are kept per row for the overlay and for the
+                                // super overlay, which work in x/y/zoom terms.
+                                dataRow["x"] = num6 + num12;
+                                dataRow["y"] = num7 + i;
+                                dataRow["z"] = 17 - num10;
+
+                                dataRow["path"] = "tiles/" + num10.ToString() + "/" + (num6 + num12).ToString() + "/" + (num7 + i).ToString() + "." + text2;
+
+                                dataTable.Rows.Add(dataRow);
+                                num12++;
+                            }
+                            flag3 = false;
+                        }
+                        // Moving to a coarser level lowers the directory number and halves the
+                        // tile origin, mirroring the site packer.
+                        num10--;
+                        num6 /= 2;
+                        num7 /= 2;
+                        num11 *= 2;
+                    }
+
+                    DataRow dataRow2 = dataTable.NewRow();
+                    dataRow2["Location"] = "";
+                    dataRow2["IDXfile"] = binaryReader.ReadInt32();
+                    dataRow2["IDXoffset"] = binaryReader.ReadInt32();
+                    dataTable.Rows.Add(dataRow2);
+                    int num13 = 0;
+                    int num14 = -99;
+
+                    // Tiles are read sequentially from just after the index, as in ExtractGPSFS.
+                    // Skipped tiles are stepped over so later offsets stay aligned.
+                    for (int j = 0; j < num5; j++)
+                    {
+                        if ((int)dataTable.Rows[j]["IDXoffset"] >= 0)
+                        {
+                            // Tile data is only read when files are being produced. Overlay-only
+                            // runs never touch the data files.
+                            if (create_files || only_specified)
+                            {
+                                int num16;
+                                if ((int)dataTable.Rows[j + 1]["IDXoffset"] > 0)
+                                {
+                                    num16 = (int)dataTable.Rows[j + 1]["IDXoffset"] - (int)dataTable.Rows[j]["IDXoffset"];
+                                }
+                                else if ((int)dataTable.Rows[j + 1]["IDXoffset"] < 0)
+                                {
+                                    num16 = (int)dataTable.Rows[j + 1]["IDXoffset"] * -1;
+                                }
+                                else
+                                {
+                                    num16 = Convert.ToInt32(binaryReader.BaseStream.Length) - (int)dataTable.Rows[j]["IDXoffset"];
+                                }
+                                if (num13 != (int)dataTable.Rows[j]["IDXfile"])
+                                {
+                                    num13 = (int)dataTable.Rows[j]["IDXfile"];
+                                    binaryReader.Close();
+                                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + num13.ToString(), FileMode.Open));
+                                }
+                                if (create_files || (only_specified && (int)dataTable.Rows[j]["z"] == one_zoom))
+                                {
+                                    File.WriteAllBytes((string)dataTable.Rows[j]["Location"], binaryReader.ReadBytes(Convert.ToInt32(num16)));
+                                }
+                                else
+                                {
+                                    binaryReader.BaseStream.Position += (long)num16;
+                                }
+                            }
+                            if (create_overlay)
+                            {
+                                if (!create_overlay_only_bottom || one_zoom == (int)dataTable.Rows[j]["z"])
+                                {
+                                    // The tile's corner at (x, y) gives its north and west edges,
+                                    // and the corner at (x + 1, y + 1) gives its south and east
+                                    // edges.
+                                    decimal[] latLong = latLonXYcalcs.getLatLong((int)dataTable.Rows[j]["x"], (int)dataTable.Rows[j]["y"], (int)dataTable.Rows[j]["z"]);
+                                    decimal d = latLong[1];
+                                    decimal d2 = latLong[0];
+                                    decimal[] latLong2 = latLonXYcalcs.getLatLong((int)dataTable.Rows[j]["x"] + 1, (int)dataTable.Rows[j]["y"] + 1, (int)dataTable.Rows[j]["z"]);
+                                    decimal d3 = latLong2[1];
+                                    decimal d4 = latLong2[0];
+                                    // Each new zoom level opens its own folder, and the previous
+                                    // one is closed. -99 marks that no level folder is open yet.
+                                    if (num14 != (int)dataTable.Rows[j]["z"])
+                                    {
+                                        if (num14 != -99)
+                                        {
+                                            streamWriter.WriteLine("</Folder>");
+                                        }
+                                        num14 = (int)dataTable.Rows[j]["z"];
+                                        streamWriter.WriteLine("<Folder>");
+                                        streamWriter.WriteLine("<name>zoom = " + dataTable.Rows[j]["z"].ToString() + "</name>");
+                                    }
+                                    streamWriter.WriteLine("<GroundOverlay>");
+                                    streamWriter.WriteLine("<name>x = " + dataTable.Rows[j]["x"].ToString() + ", y = " + dataTable.Rows[j]["y"].ToString() + "</name>");
+                                    streamWriter.WriteLine("<description>" + pre_path + (string)dataTable.Rows[j]["path"] + "</description>");
+                                    streamWriter.WriteLine("<Icon>");
+                                    streamWriter.WriteLine("<href>" + pre_path + (string)dataTable.Rows[j]["path"] + "</href>");
+                                    streamWriter.WriteLine("</Icon>");
+                                    streamWriter.WriteLine("<LatLonBox>");
+                                    streamWriter.WriteLine("<north>" + d.ToString() + "</north>");
+                                    streamWriter.WriteLine("<south>" + d3.ToString() + "</south>");
+                                    streamWriter.WriteLine("<east>" + d4.ToString() + "</east>");
+                                    streamWriter.WriteLine("<west>" + d2.ToString() + "</west>");
+                                    streamWriter.WriteLine("<rotation>0</rotation>");
+                                    streamWriter.WriteLine("</LatLonBox>");
+                                    streamWriter.WriteLine("</GroundOverlay>");
+                                }
+                            }
+                            if (super_overlay)
+                            {
+                                bool bottom_up_only = false;
+                                // Rows.Count - 2 is the last tile before the sentinel, which is on
+                                // the coarsest level.
+                                if ((int)dataTable.Rows[j]["z"] == (int)dataTable.Rows[dataTable.Rows.Count - 2]["z"])
+                                {
+                                    bottom_up_only = true;
+                                }
+                                gesuperOverlay.create_tile(map_dir, (int)dataTable.Rows[j]["x"], (int)dataTable.Rows[j]["y"], (int)dataTable.Rows[j]["z"], (int)dataTable.Rows[0]["z"], imageType, false, bottom_up_only, true, pre_path);
+                            }
+                        }
+                    }
+                    if (create_files || only_specified)
+                    {
+                        foreach (DirectoryInfo directoryInfo2 in new DirectoryInfo(map_dir + @"\tiles").GetDirectories())
+                        {
+                            foreach (DirectoryInfo directoryInfo3 in directoryInfo2.GetDirectories())
+                            {
+                                if (directoryInfo3.GetFiles().Length == 0)
+                                {
+                                    directoryInfo3.Delete();
+                                }
+                            }
+                        }
+                    }
+                    // Closes the last zoom folder and then the top folder opened in the header.
+                    if (create_overlay)
+                    {
+                        streamWriter.WriteLine("</Folder>");
+                        streamWriter.WriteLine("</Folder>");
+                        streamWriter.WriteLine("</kml>");
+                        streamWriter.Close();
+                    }
+                    if (super_overlay)
+                    {
+                        // Rows.Count - 5 is the first of the coarsest level's 2x2 tiles, so its x,
+                        // y and z anchor the top of the super overlay.
+                        gesuperOverlay.CreateOverlayXMLforSO(map_dir, (int)dataTable.Rows[dataTable.Rows.Count - 5]["x"], (int)dataTable.Rows[dataTable.Rows.Count - 5]["y"], (int)dataTable.Rows[dataTable.Rows.Count - 5]["z"], imageType, true, pre_path);
+                    }
+                }
+                catch
+                {
+                    // On failure, the overlay file and the whole tiles folder are removed so a
+                    // rerun passes the existence check.
+                    streamWriter.Close();
+                    new FileInfo(map_dir + @"/overlay" + combinedZoomString + ".kml").Delete();
+                    if (directoryInfo.Exists)
+                    {
+                        directoryInfo.Delete(true);
+                    }
+                    flag = false;
+                }
+                binaryReader.Close();
+            }
+            return flag;
+        }
+    }
+}
