@@ -71,6 +71,7 @@ namespace GMDL
 			this.StatCanProcessDir.TabIndex = 10;
 			this.StatCanProcessDir.Text = "Process Dir";
 			this.StatCanProcessDir.UseVisualStyleBackColor = true;
+			this.StatCanProcessDir.Click += this.StatCanProcessDir_Click;
 			//
 			//VectorGeo
 			//
@@ -223,6 +224,11 @@ namespace GMDL
 			ret[0] = x;
 			ret[1] = y;
 			return ret;
+		}
+
+		private void StatCanProcessDir_Click(object sender, EventArgs e)
+		{
+			StatCanToV();
 		}
 
 		private void StatCanSetDir_Click(object sender, EventArgs e)
