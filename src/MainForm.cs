@@ -35,7 +35,12 @@ namespace GMDL
         private void MainForm_Load(object sender, EventArgs e)
         {
             new TOScompliance(wc);
-            new UpdateCheck(Application.ProductVersion, wc);
+            if (!IsDisposed)
+                new UpdateCheck(Application.ProductVersion, wc);
+            // Exit and Get It call Application.Exit, which disposes this window; under Mono its
+            // quit message ends only the dialog's loop, so the program is ended here.
+            if (IsDisposed)
+                Environment.Exit(0);
         }
 
         private void SetMapDir_Click(object sender, EventArgs e)
