@@ -63,6 +63,10 @@ namespace GMDL
 
         private void GPSFSdirViewer_Resize(object sender, EventArgs e)
         {
+            // Auto scaling can resize the form inside InitializeComponent, before map_name is set
+            // and the index is read in Load.
+            if (IDXba == null)
+                return;
             AdjustToSize();
             LoadTiles();
         }
@@ -195,9 +199,11 @@ namespace GMDL
 
         private void pb_MouseEnter(object sender, EventArgs e)
         {
+            // The box under the mouse is left alone: under Mono a change of its border raises
+            // MouseEnter again, which would repeat without end.
             foreach (Control thisControl in this.Controls)
             {
-                if (thisControl.Name.StartsWith("pb"))
+                if (thisControl.Name.StartsWith("pb") && thisControl != sender)
                 {
                     ((PictureBox)thisControl).BorderStyle = System.Windows.Forms.BorderStyle.None;
                 }
