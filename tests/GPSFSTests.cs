@@ -1,0 +1,123 @@
+using System.Drawing;
+using System.IO;
+using GMDL;
+using Xunit;
+
+namespace MapTiles.Tests
+{
+    public class GPSFSTests
+    {
+        /// <summary>
+        /// Levels 1x (8x8) to 4x (2x2); tiles where row equals col are missing.
+        /// </summary>
+        static string Source()
+        {
+            string dir = Ui.TempDir();
+            Tiles.Levels(dir, 4, (n, row, col) => row == col ? null : Tiles.Tile(n, row, col));
+            File.WriteAllText(Path.Combine(dir, "coords.txt"), "16 32 12\n");
+            return dir;
+        }
+
+        [Fact]
+        public void CreateAndExtractRoundTripOverFiveFiles()
+        {
+            string dir = Source();
+            GPSFS g = new GPSFS();
+            Assert.True(g.CreateGPSFS(dir));
+            for (int k = 1; k < 5; k++)
+                Assert.True(new FileInfo(Path.Combine(dir, "GPSFS" + k)).Length > 0);
+
+            string source = Path.Combine(Ui.TempDir(), "packed");
+            Directory.Move(dir, source);
+            Assert.True(g.ExtractGPSFS(source));
+            string extracted = Path.Combine(source, "GPSFS_Extracted");
+            Assert.Equal("16 32 12", File.ReadAllText(Path.Combine(extracted, "coords.txt")).Trim());
+            for (int n = 1; n <= 4; n *= 2)
+                for (int row = 0; row < 8 / n; row++)
+                    for (int col = 0; col < 8 / n; col++)
+                    {
+                        string file = Path.Combine(extracted, Tiles.Name(n, row, col));
+                        if (row == col)
+                            Assert.False(File.Exists(file));
+                        else
+                            Assert.Equal(File.ReadAllBytes(Path.Combine(source, Tiles.Name(n, row, col))), File.ReadAllBytes(file));
+                    }
+        }
+
+        [Fact]
+        public void OldFormatRoundTrip()
+        {
+            string dir = Source();
+            GPSFS g = new GPSFS();
+            Assert.True(g.CreateOldGPSFS(dir));
+            Assert.False(File.Exists(Path.Combine(dir, "GPSFS1")));
+            Assert.True(g.ExtractOldGPSFS(dir));
+            string extracted = Path.Combine(dir, "GPSFS_Extracted");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(dir, Tiles.Name(1, 0, 1))), File.ReadAllBytes(Path.Combine(extracted, Tiles.Name(1, 0, 1))));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(dir, Tiles.Name(4, 1, 0))), File.ReadAllBytes(Path.Combine(extracted, Tiles.Name(4, 1, 0))));
+            Assert.False(File.Exists(Path.Combine(extracted, Tiles.Name(2, 3, 3))));
+        }
+
+        [Fact]
+        public void ReadsSingleTilesFromTheFrontAndTheBack()
+        {
+            string dir = Source();
+            GPSFS g = new GPSFS();
+            Assert.True(g.CreateGPSFS(dir));
+            // Tile 2 is 1x row 0 col 1; counted from the back, 84 is the first tile and 1 the
+            // sentinel, so 84 - 63 = 21 is tile 64 (1x row 7 col 7, missing) and 20 is 2x row 0
+            // col 1.
+            Bitmap second = g.GetGPSFStile(dir, 2);
+            Assert.Equal(Color.FromArgb(40, 0, 30).ToArgb(), second.GetPixel(5, 5).ToArgb());
+            Bitmap fromBack = g.GetGPSFStileReverse(dir, 84 - 65);
+            Assert.Equal(Color.FromArgb(80, 0, 30).ToArgb(), fromBack.GetPixel(5, 5).ToArgb());
+            // A missing tile gives the 1x1 failure bitmap.
+            Assert.Equal(1, g.GetGPSFStile(dir, 1).Width);
+        }
+
+        [Fact]
+        public void CreatesFromASiteTree()
+        {
+            // Zoom 12 down to 11: level dirs 6 (x 4..7, y 8..11) and 5 (x 2..3, y 4..5).
+            string dir = Ui.TempDir();
+            for (int x = 4; x < 8; x++)
+                for (int y = 8; y < 12; y++)
+                {
+                    Directory.CreateDirectory(Path.Combine(dir, "6", x.ToString()));
+                    File.WriteAllBytes(Path.Combine(dir, "6", x.ToString(), y + ".png"), Ui.Png(256, 256, Color.FromArgb(0, x * 20, y * 20)));
+                }
+            for (int x = 2; x < 4; x++)
+                for (int y = 4; y < 6; y++)
+                {
+                    Directory.CreateDirectory(Path.Combine(dir, "5", x.ToString()));
+                    File.WriteAllBytes(Path.Combine(dir, "5", x.ToString(), y + ".png"), Ui.Png(256, 256, Color.FromArgb(x * 20, y * 20, 0)));
+                }
+            GPSFS g = new GPSFS();
+            Assert.True(g.CreateGPSFSfromSite(dir, 12, 2, 4, 11, "png"));
+            Assert.Equal(Color.FromArgb(0, 100, 160).ToArgb(), g.GetGPSFStile(dir, 2).GetPixel(0, 0).ToArgb());
+            Assert.Equal(Color.FromArgb(60, 80, 0).ToArgb(), g.GetGPSFStile(dir, 18).GetPixel(0, 0).ToArgb());
+            Assert.True(g.ExtractGPSFS(dir));
+            Assert.Equal("4 8 11", File.ReadAllText(Path.Combine(dir, "GPSFS_Extracted", "coords.txt")).Trim());
+        }
+
+        [Fact]
+        public void RefusalsLeaveNoPartialFiles()
+        {
+            GPSFS g = new GPSFS();
+            string empty = Ui.TempDir();
+            Assert.False(g.CreateGPSFS(empty));
+            Assert.False(g.CreateOldGPSFS(empty));
+            Assert.Empty(Directory.GetFileSystemEntries(empty));
+
+            string dir = Source();
+            Assert.True(g.CreateGPSFS(dir));
+            byte[] before = File.ReadAllBytes(Path.Combine(dir, "GPSFS"));
+            Assert.False(g.CreateGPSFS(dir));
+            Assert.Equal(before, File.ReadAllBytes(Path.Combine(dir, "GPSFS")));
+
+            Assert.False(g.ExtractGPSFS(empty));
+            Assert.True(g.ExtractGPSFS(dir));
+            Assert.False(g.ExtractGPSFS(dir));
+        }
+    }
+}
