@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 namespace GMDL
@@ -55,7 +56,7 @@ namespace GMDL
         {
             if (!new FileInfo(map_dir + "/" + Folder(z) + FileName(x, y, z)).Exists)
                 return "";
-            return "<NetworkLink><name>" + Name(x, y, z) + "</name>" + Region(x, y, z, minLodPixels) + "<Link><href>" + href + "</href><viewRefreshMode>onRegion</viewRefreshMode></Link></NetworkLink>";
+            return "<NetworkLink><name>" + Name(x, y, z) + "</name>" + Region(x, y, z, minLodPixels) + "<Link><href>" + href + "</href><viewRefreshMode>onRegion</viewRefreshMode></Link></NetworkLink>" + Environment.NewLine;
         }
 
         /// <summary>
@@ -94,7 +95,7 @@ namespace GMDL
                             href = href.Substring(Folder(z).Length);
                         else
                             href = pre_path + href;
-                        sw.WriteLine(NetworkLink(map_dir, cx, cy, z - 1, 128, href));
+                        sw.Write(NetworkLink(map_dir, cx, cy, z - 1, 128, href));
                     }
                 }
             }
@@ -118,7 +119,7 @@ namespace GMDL
                 for (int cy = y; cy <= y + 1; cy++)
                 {
                     string href = Folder(z) + FileName(cx, cy, z);
-                    sw.WriteLine(NetworkLink(map_dir, cx, cy, z, -1, relative ? href : pre_path + href));
+                    sw.Write(NetworkLink(map_dir, cx, cy, z, -1, relative ? href : pre_path + href));
                 }
             }
             sw.WriteLine("</Document>");

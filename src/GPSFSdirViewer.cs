@@ -518,7 +518,7 @@ namespace GMDL
                             }
                             // Images are named column_row, where the column and row count
                             // 8192-pixel blocks.
-                            b.Save(map_name.Text + "\\" + i.ToString() + "_" + ii.ToString() + ".png", System.Drawing.Imaging.ImageFormat.Png);
+                            b.Save(map_name.Text + "/" + i.ToString() + "_" + ii.ToString() + ".png", System.Drawing.Imaging.ImageFormat.Png);
                             b.Dispose();
                         }
 

@@ -193,7 +193,7 @@ namespace GMDL {
 				}
 			}
 
-			Bitmap bmp=new Bitmap(Dir.Text+"\\"+theFirstFile);
+			Bitmap bmp=new Bitmap(Dir.Text+"/"+theFirstFile);
 			int height=bmp.Height;
 			int width=bmp.Width;
 			bmp.Dispose();
@@ -252,7 +252,7 @@ namespace GMDL {
 						while(xx<chunkx) {
 							yy=0;
 							while(yy<chunky) {
-								string searchfor=Dir.Text+"\\"+(file_number+xx).ToString()+"_"+(ychunk+yy).ToString()+ext.Text;
+								string searchfor=Dir.Text+"/"+(file_number+xx).ToString()+"_"+(ychunk+yy).ToString()+ext.Text;
 								FileInfo fil=new FileInfo(searchfor);
 								if(fil.Exists) {
 									// Zero-byte placeholders are left transparent.
@@ -283,7 +283,7 @@ namespace GMDL {
 						}
 						// Output is named column-block_row-block. number counts blocks of chunkx
 						// columns, and save_index counts blocks of chunky rows.
-						bmp2.Save(Dir.Text+"_MERGED\\"+number.ToString()+"_"+save_index.ToString()+".png",System.Drawing.Imaging.ImageFormat.Png);
+						bmp2.Save(Dir.Text+"_MERGED/"+number.ToString()+"_"+save_index.ToString()+".png",System.Drawing.Imaging.ImageFormat.Png);
 						bmp2.Dispose();
 					}
 					save_index++;
