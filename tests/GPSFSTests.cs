@@ -64,12 +64,11 @@ namespace MapTiles.Tests
             string dir = Source();
             GPSFS g = new GPSFS();
             Assert.True(g.CreateGPSFS(dir));
-            // Tile 2 is 1x row 0 col 1; counted from the back, 84 is the first tile and 1 the
-            // sentinel, so 84 - 63 = 21 is tile 64 (1x row 7 col 7, missing) and 20 is 2x row 0
-            // col 1.
+            // GetGPSFStile(n) reads index entry n - 1, GetGPSFStileReverse(n) entry 84 - n: entry 1
+            // is 1x row 0 col 1, entry 65 is 2x row 0 col 1.
             Bitmap second = g.GetGPSFStile(dir, 2);
             Assert.Equal(Color.FromArgb(40, 0, 30).ToArgb(), second.GetPixel(5, 5).ToArgb());
-            Bitmap fromBack = g.GetGPSFStileReverse(dir, 84 - 65);
+            Bitmap fromBack = g.GetGPSFStileReverse(dir, 19);
             Assert.Equal(Color.FromArgb(80, 0, 30).ToArgb(), fromBack.GetPixel(5, 5).ToArgb());
             // A missing tile gives the 1x1 failure bitmap.
             Assert.Equal(1, g.GetGPSFStile(dir, 1).Width);
