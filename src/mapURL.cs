@@ -318,9 +318,9 @@ namespace GMDL
                 return WMS(zoom, x, y, map_type);
             else if (map_type == "iShadedRelief")
                 return ShadedRelief(zoom, x, y);
-            else if (map_type == "Google Hybrid")
+            else if (map_type == "Google Hybrid" || map_type == "iT")
                 return GoogleTransparent(zoom, x, y);
-            else if (map_type == "Ask Hybrid")
+            else if (map_type == "Ask Hybrid" || map_type == "iASKt")
                 return AskTransparent(zoom, x, y);
             else if (map_type == "Yahoo Hybrid")
                 return YahooTransparent(zoom, x, y);
