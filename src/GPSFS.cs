@@ -59,9 +59,9 @@ namespace GMDL
                     // When present, coords.txt holds three space-separated integers on its first
                     // line. The header stores -1 for the first two when the file is absent, and
                     // readers treat that as "no coordinates".
-                    if (new FileInfo(map_dir + @"\coords.txt").Exists)
+                    if (new FileInfo(map_dir + @"/coords.txt").Exists)
                     {
-                        StreamReader streamReader = new StreamReader(map_dir + @"\coords.txt");
+                        StreamReader streamReader = new StreamReader(map_dir + @"/coords.txt");
                         string text = streamReader.ReadLine();
                         streamReader.Close();
                         use_z = long.Parse(text.Substring(0, text.IndexOf(" ")));
@@ -501,9 +501,9 @@ namespace GMDL
                     long lat_lon_on = -1L;
                     long gpsfs_total_tiles = -1L;
                     DataTable dataTable = new DataTable();
-                    if (new FileInfo(map_dir + @"\coords.txt").Exists)
+                    if (new FileInfo(map_dir + @"/coords.txt").Exists)
                     {
-                        StreamReader streamReader = new StreamReader(map_dir + @"\coords.txt");
+                        StreamReader streamReader = new StreamReader(map_dir + @"/coords.txt");
                         string text = streamReader.ReadLine();
                         streamReader.Close();
                         use_z = long.Parse(text.Substring(0, text.IndexOf(" ")));
@@ -1110,7 +1110,7 @@ namespace GMDL
                 flag = false;
             }
             // An existing tiles folder blocks the run only when every tile is to be written.
-            DirectoryInfo directoryInfo = new DirectoryInfo(map_dir + @"\tiles");
+            DirectoryInfo directoryInfo = new DirectoryInfo(map_dir + @"/tiles");
             if (create_files)
             {
                 if (directoryInfo.Exists)
@@ -1389,7 +1389,7 @@ namespace GMDL
                     }
                     if (create_files || only_specified)
                     {
-                        foreach (DirectoryInfo directoryInfo2 in new DirectoryInfo(map_dir + @"\tiles").GetDirectories())
+                        foreach (DirectoryInfo directoryInfo2 in new DirectoryInfo(map_dir + @"/tiles").GetDirectories())
                         {
                             foreach (DirectoryInfo directoryInfo3 in directoryInfo2.GetDirectories())
                             {
