@@ -74,6 +74,13 @@ namespace MapTiles.Tests
         }
 
         [Fact]
+        public void EveryComparisonSourceHasAnAddress()
+        {
+            foreach (RadioButton source in Ui.Field<GroupBox>(map, "SelectedMap").Controls)
+                Assert.NotEqual("about:null", new mapURL(null).MapByType(10, 5, 6, source.Name));
+        }
+
+        [Fact]
         public void LoadsAnyPictureByCornersAndBaseZoom()
         {
             LatLonXYcalcs c = new LatLonXYcalcs();
@@ -151,13 +158,26 @@ namespace MapTiles.Tests
         [Fact]
         public void SavesAGpsfsInPlaceOfTheFolders()
         {
+            // The screen's own map name, "_pic", a folder in the current (output) folder.
+            string target = Path.GetFullPath("_pic");
+            if (Directory.Exists(target))
+                Directory.Delete(target, true);
             LoadCompliant();
-            string target = Path.Combine(dir, "packed");
-            Ui.Set(map, "map_name", target);
+            Ui.Check(map, "ShowComparison", false);
+            Ui.Set(map, "Mzoom", "10");
+            Ui.Set(map, "Mx", "5");
+            Ui.Set(map, "My", "6");
+            Ui.Check(map, "NoCoords", false);
             Assert.Contains("GPSFS created", Ui.Click(map, "SaveTiles_Click").Single());
             Assert.Equal(new string[] { "GPSFS", "GPSFS1", "GPSFS2", "GPSFS3", "GPSFS4" }, Directory.GetFiles(target).Select(Path.GetFileName).OrderBy(n => n).ToArray());
             Assert.Empty(Directory.GetDirectories(target));
             Assert.Equal(256, new GPSFS().GetGPSFStile(target, 2).Width);
+            using (BinaryReader header = new BinaryReader(File.OpenRead(Path.Combine(target, "GPSFS"))))
+            {
+                header.ReadBytes(8);
+                Assert.Equal(new long[] { 10, 12, 9 }, new long[] { header.ReadInt64(), header.ReadInt64(), header.ReadInt64() });
+            }
+            Directory.Delete(target, true);
         }
     }
 }
