@@ -72,13 +72,28 @@ namespace MapTiles.Tests
         }
 
         [Fact]
-        public void KmlPathPicksTheFileAndToOsmAnswers()
+        public void KmlPathsBecomeOsmWays()
         {
-            File.WriteAllText("path.kml", "<kml/>");
+            File.WriteAllText("path.kml", @"<?xml version=""1.0""?>
+<kml xmlns=""http://www.opengis.net/kml/2.2""><Document>
+  <Placemark><name>1</name><description>BANK ST</description><LineString><coordinates>-75.69,45.42,0 -75.68,45.43,0</coordinates></LineString></Placemark>
+  <Placemark><name>Pin</name><Point><coordinates>-75.6,45.4,0</coordinates></Point></Placemark>
+  <Placemark><name>7</name><description>A &amp; B RD</description><LineString><coordinates>
+    -75.5,45.1
+    -75.4,45.2 -75.3,45.3</coordinates></LineString></Placemark>
+</Document></kml>");
             KMLpathToOSM k = new KMLpathToOSM();
             Ui.Click(k, "SetKML_Click", Path.GetFullPath("path.kml"));
             Assert.Equal(Path.GetFullPath("path.kml"), Ui.Get(k, "FileMain"));
-            Assert.Contains("Not even remotely done.", Ui.Click(k, "ToOSM_Click").Single());
+            Assert.Contains("Done, 2 paths to " + Path.GetFullPath("path.osm"), Ui.Click(k, "ToOSM_Click").Single());
+
+            System.Xml.XmlDocument osm = new System.Xml.XmlDocument();
+            osm.Load("path.osm");
+            var nodes = osm.GetElementsByTagName("node").Cast<System.Xml.XmlElement>().ToDictionary(n => n.GetAttribute("id"), n => n.GetAttribute("lat") + " " + n.GetAttribute("lon"));
+            var ways = osm.GetElementsByTagName("way").Cast<System.Xml.XmlElement>().Select(w => string.Join(",", w.GetElementsByTagName("nd").Cast<System.Xml.XmlElement>().Select(nd => nodes[nd.GetAttribute("ref")]))
+                + "|" + string.Join(",", w.GetElementsByTagName("tag").Cast<System.Xml.XmlElement>().Select(t => t.GetAttribute("k") + "=" + t.GetAttribute("v")))).ToArray();
+            Assert.Equal(new string[] { "45.42 -75.69,45.43 -75.68|name=BANK ST,highway=primary", "45.1 -75.5,45.2 -75.4,45.3 -75.3|name=A & B RD,highway=road" }, ways);
+            Assert.All(osm.SelectNodes("//@id").Cast<System.Xml.XmlNode>(), id => Assert.StartsWith("-", id.Value));
         }
     }
 }
