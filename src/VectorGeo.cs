@@ -1,5 +1,6 @@
 using Microsoft.VisualBasic;
 using System;
+using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
@@ -170,6 +171,7 @@ namespace GMDL
 							if (AttrAddrFmLeft == AttrAddrToLeft) Lt = AttrAddrFmLeft.ToString(); else Lt = AttrAddrFmLeft.ToString() + ";" + AttrAddrToLeft.ToString();
 							string Rt = "";
 							if (AttrAddrFmRght == AttrAddrToRght) Rt = AttrAddrFmRght.ToString(); else Rt = AttrAddrFmRght.ToString() + ";" + AttrAddrToRght.ToString();
+							List<string> Tiles = new List<string>();
 							int v = 0;
 							int v2 = AttrXY.IndexOf(" ");
 							while (v2 != -1)
@@ -180,8 +182,17 @@ namespace GMDL
 								decimal[] xy = getXYdec(x1, y1, 5);
 								int tileX = Convert.ToInt32(decimal.Truncate(xy[0]));
 								int tileY = Convert.ToInt32(decimal.Truncate(xy[1]));
+								if (!Tiles.Contains(tileX.ToString() + "_" + tileY.ToString())) Tiles.Add(tileX.ToString() + "_" + tileY.ToString());
 								v = v2 + 1;
 								v2 = AttrXY.IndexOf(" ", v);
+							}
+							// One line per segment in each tile it touches. Appending lets the
+							// segments of every GML in the folder meet in the same tile file.
+							foreach (string tile in Tiles)
+							{
+								StreamWriter streamWriter = new StreamWriter(StatCanDir.Text + "\\statcan_rnf_v\\" + tile + ".txt", true);
+								streamWriter.WriteLine(AttrName + "\t" + Lt + "\t" + Rt + "\t" + AttrXY.Trim());
+								streamWriter.Close();
 							}
 						}
 					}
