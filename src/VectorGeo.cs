@@ -182,7 +182,8 @@ namespace GMDL
 								decimal[] xy = getXYdec(x1, y1, 5);
 								int tileX = Convert.ToInt32(decimal.Truncate(xy[0]));
 								int tileY = Convert.ToInt32(decimal.Truncate(xy[1]));
-								if (!Tiles.Contains(tileX.ToString() + "_" + tileY.ToString())) Tiles.Add(tileX.ToString() + "_" + tileY.ToString());
+								string tileName = tileX.ToString() + "_" + tileY.ToString();
+								if (!Tiles.Contains(tileName)) Tiles.Add(tileName);
 								v = v2 + 1;
 								v2 = AttrXY.IndexOf(" ", v);
 							}

@@ -39,6 +39,20 @@ namespace MapTiles.Tests
             return file;
         }
 
+        /// <summary>
+        /// The compliant picture at top zoom 10, x 5, y 6, with coords.txt written; its bottom
+        /// level is zoom 9 from x 10, y 12.
+        /// </summary>
+        void LoadCompliantWithCoords()
+        {
+            LoadCompliant();
+            Ui.Check(map, "ShowComparison", false);
+            Ui.Set(map, "Mzoom", "10");
+            Ui.Set(map, "Mx", "5");
+            Ui.Set(map, "My", "6");
+            Ui.Check(map, "NoCoords", false);
+        }
+
         [Fact]
         public void LoadsOnlySquare512TimesPowerOfTwo()
         {
@@ -135,12 +149,7 @@ namespace MapTiles.Tests
         [Fact]
         public void SavesTileFoldersWithCoords()
         {
-            LoadCompliant();
-            Ui.Check(map, "ShowComparison", false);
-            Ui.Set(map, "Mzoom", "10");
-            Ui.Set(map, "Mx", "5");
-            Ui.Set(map, "My", "6");
-            Ui.Check(map, "NoCoords", false);
+            LoadCompliantWithCoords();
             Ui.Check(map, "NoGPSFS", true);
             string target = Path.Combine(dir, "tiles");
             Ui.Set(map, "map_name", target);
@@ -162,12 +171,7 @@ namespace MapTiles.Tests
             string target = Path.GetFullPath("_pic");
             if (Directory.Exists(target))
                 Directory.Delete(target, true);
-            LoadCompliant();
-            Ui.Check(map, "ShowComparison", false);
-            Ui.Set(map, "Mzoom", "10");
-            Ui.Set(map, "Mx", "5");
-            Ui.Set(map, "My", "6");
-            Ui.Check(map, "NoCoords", false);
+            LoadCompliantWithCoords();
             Assert.Contains("GPSFS created", Ui.Click(map, "SaveTiles_Click").Single());
             Assert.Equal(new string[] { "GPSFS", "GPSFS1", "GPSFS2", "GPSFS3", "GPSFS4" }, Directory.GetFiles(target).Select(Path.GetFileName).OrderBy(n => n).ToArray());
             Assert.Empty(Directory.GetDirectories(target));
