@@ -118,7 +118,8 @@ namespace GMDL {
                 System.IO.Directory.SetCurrentDirectory(curr);
                 if (OFD.FileName != "") {
                     System.IO.FileStream FS = new System.IO.FileStream(OFD.FileName, System.IO.FileMode.Open);
-                    Bitmap PickupImage = new Bitmap(FS);
+                    Bitmap PickupImage;
+                    using (Bitmap FSImage = new Bitmap(FS)) PickupImage = new Bitmap(FSImage);
                     FS.Close();
                     bool gtg = true;
                     // Only a square image whose side is 512 times a power of two, up to 262144, is
@@ -281,10 +282,11 @@ namespace GMDL {
                         // directory's drive marks the target as on another drive. With
                         // LocalGPSFStemp checked, work then goes to a random numbered folder under
                         // the current directory and is moved to the real target at the end.
+                        // Unchecked, the target is worked on in place and nothing is moved.
                         if(map_name.Text.Length>=2)
                             if(map_name.Text.Substring(1,1)==":")
                                 if(map_name.Text.Substring(0,1).ToUpper()!=System.IO.Directory.GetCurrentDirectory().Substring(0,1).ToUpper()){
-                                    gpsfsChangedSpot=true;
+                                    gpsfsChangedSpot=LocalGPSFStemp.Checked;
                                 }
                         string correct_name=map_name.Text;
                         if((LocalGPSFStemp.Checked)&&(gpsfsChangedSpot)){
@@ -525,8 +527,9 @@ namespace GMDL {
                 int[] XYs;
                 int[] XYs2;
                 // Raises basezoom until the top and bottom corners land in tiles that touch: one
-                // to the right, one below, or one diagonally. The loop has no other exit.
-                while(!lookingForBase){
+                // to the right, one below, or one diagonally. At zoom 17 the world is one tile,
+                // so corners that never touch, such as swapped ones, stop the search there.
+                while(!lookingForBase && basezoom<17){
                     XYs=LLXY.CalculateXY(dtopLat,dtopLon,System.Convert.ToDecimal(basezoom));
                     XYs2=LLXY.CalculateXY(dbotLat,dbotLon,System.Convert.ToDecimal(basezoom));                    
                     if(XYs[0]+1==XYs2[0] && XYs[1]==XYs2[1]){
@@ -546,7 +549,10 @@ namespace GMDL {
                 // Each basezoom step past the one typed doubles the output side. Equal zooms give
                 // 2 tiles, and three steps give 16 tiles, which is 4096 pixels.
                 int imgSize=System.Convert.ToInt32(System.Math.Pow(2,((basezoom-iTmpZ)+1)));
-                if(imgSize>32){
+                if(!lookingForBase){
+                    MessageBox.Show("Map parameters are incorrect");
+                }
+                else if(imgSize>32){
                     MessageBox.Show("This would generate a "+imgSize+" map, max is 32 for now (due to Bitmap's ~54*256^2 limit), try again with higher base zoom");
                 }
                 else{
@@ -582,7 +588,8 @@ namespace GMDL {
                     }catch{
                     }
                     System.IO.FileStream FS = new System.IO.FileStream(OFD.FileName, System.IO.FileMode.Open);
-                    Bitmap tempSrc=new Bitmap(FS);
+                    Bitmap tempSrc;
+                    using(Bitmap FSImage=new Bitmap(FS)) tempSrc=new Bitmap(FSImage);
                     FS.Close();
 
                     int tempX;
@@ -615,6 +622,7 @@ namespace GMDL {
                     using(Graphics graphics=Graphics.FromImage(source_image)) {
                         Brush bush0=new SolidBrush(Color.White);
                         graphics.FillRectangle(bush0,toRect);
+                        bush0.Dispose();
                         fromRect.Width=tempSrc2.Width;
                         fromRect.Height=tempSrc2.Height;
                         toRect.Width=tempSrc2.Width;
@@ -738,7 +746,8 @@ namespace GMDL {
                 System.IO.Directory.SetCurrentDirectory(curr);
                 if (OFD.FileName != "") {
                     System.IO.FileStream FS = new System.IO.FileStream(OFD.FileName, System.IO.FileMode.Open);
-                    Bitmap PickupImage = new Bitmap(FS);
+                    Bitmap PickupImage;
+                    using (Bitmap FSImage = new Bitmap(FS)) PickupImage = new Bitmap(FSImage);
                     FS.Close();
                     bool gtg = true;
                     int targetSize=PickupImage.Width;
@@ -774,6 +783,7 @@ namespace GMDL {
                         using(Graphics graphics=Graphics.FromImage(source_image)) {
                             Brush bush0=new SolidBrush(Color.White);
                             graphics.FillRectangle(bush0,toRect);
+                            bush0.Dispose();
                             fromRect.Width=TmpSourceImg.Width;
                             fromRect.Height=TmpSourceImg.Height;
                             toRect.Width=TmpSourceImg.Width;

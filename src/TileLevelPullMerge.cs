@@ -270,6 +270,7 @@ namespace GMDL {
 										try{
 											SolidBrush br=new SolidBrush(Color.Transparent);
 											g.FillRectangle(br,destination);
+											br.Dispose();
 											g.DrawImage(bmpT,destination,source,GraphicsUnit.Pixel);
 										}finally{
 											if(g!=null)g.Dispose();
@@ -445,8 +446,8 @@ namespace GMDL {
 							string l=sr.ReadLine();
 							if(l.StartsWith("#")) {
 								string varname=l.Substring(1,l.IndexOf("#",1)-1);
-								// The value is the text after the last '#'.
-								string varvalue=l.Substring(l.LastIndexOf("#")+1,l.Length-1-l.LastIndexOf("#"));
+								// The value is the text after the second '#', so it may hold '#' itself.
+								string varvalue=l.Substring(l.IndexOf("#",1)+1);
 
 								// Only controls placed directly on the form are matched, so the
 								// shift fields in the group box are never loaded. Each matched

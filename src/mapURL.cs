@@ -705,12 +705,12 @@ namespace GMDL
             int Z2 = 711 + zoom;
 
             // Tiles are grouped into folders of 200. Integer division truncates toward zero, so
-            // negative indices are stepped down by one. Example: x=-1 gives folder -1 instead of
-            // 0.
+            // negative indices not on a folder edge are stepped down by one. Example: x=-1 gives
+            // folder -1 instead of 0, and x=-200 stays in folder -1.
             int n1 = x / 200;
             int m1 = yyy / 200;
-            if (x < 0) n1--;
-            if (yyy < 0) m1--;
+            if (x < 0 && x % 200 != 0) n1--;
+            if (yyy < 0 && yyy % 200 != 0) m1--;
 
             // Minus signs are written as "M" in the path.
             return "http://pic1.go2map.com/seamless/0/174/" + Z2.ToString() + "/" + n1.ToString().Replace("-", "M") + "/" + m1.ToString().Replace("-", "M") + "/" + x.ToString().Replace("-", "M") + "_" + yyy.ToString().Replace("-", "M") + ".GIF";

@@ -120,6 +120,12 @@ namespace MapTiles.Tests
 
             Ui.Set(map, "baseZoom", "x");
             Assert.Contains("Map parameters are incorrect", Ui.Click(map, "LoadAnyImage_Click").Single());
+            // Corners entered swapped never become neighbours at any zoom.
+            Ui.Set(map, "baseZoom", "7");
+            string top = Ui.Get(map, "topLat");
+            Ui.Set(map, "topLat", Ui.Get(map, "botLat"));
+            Ui.Set(map, "botLat", top);
+            Assert.Contains("Map parameters are incorrect", Ui.Click(map, "LoadAnyImage_Click").Single());
         }
 
         [Fact]
@@ -162,6 +168,15 @@ namespace MapTiles.Tests
             Assert.Equal(File.ReadAllBytes(Path.Combine("resources", "empty_tile.png")), File.ReadAllBytes(Path.Combine(target, "1x", "000", "1x000000.png")));
 
             Assert.Contains("Already There", Ui.Click(map, "SaveTiles_Click").Single());
+
+            // A name on another drive, worked on in place when the local temp folder is off.
+            string drive = "D:" + Path.GetFileName(dir);
+            Ui.Check(map, "LocalGPSFStemp", false);
+            Ui.Set(map, "map_name", drive);
+            Assert.Contains("Finished downlaoding the map", Ui.Click(map, "SaveTiles_Click").Single());
+            Assert.Equal("10 12 9", File.ReadAllText(Path.Combine(drive, "coords.txt")).Trim());
+            Assert.Equal(4, Directory.GetDirectories(Path.Combine(drive, "1x")).Length);
+            Directory.Delete(drive, true);
         }
 
         [Fact]
