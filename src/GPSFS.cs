@@ -664,9 +664,10 @@ namespace GMDL
             int offset;
             int val1, val2;
             Bitmap result = new Bitmap(1, 1);
-            BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
+            BinaryReader binaryReader = null;
             try
             {
+                binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
                 binaryReader.BaseStream.Position = 40L;
                 int num = Convert.ToInt32(binaryReader.ReadInt64());
                 // Example: with 84 tiles, tile_num 84 reads entry 0, the first tile.
@@ -724,9 +725,10 @@ namespace GMDL
             int offset = 48 + (tile_num - 1) * 8;
             int val1, val2;
             Bitmap result = new Bitmap(1, 1);
-            BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
+            BinaryReader binaryReader = null;
             try
             {
+                binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
                 binaryReader.BaseStream.Position = offset;
                 val1 = binaryReader.ReadInt32();
                 val2 = binaryReader.ReadInt32();
@@ -907,6 +909,15 @@ namespace GMDL
                         // file.
                         if ((int)dataTable.Rows[j]["IDXoffset"] >= 0)
                         {
+                            // Moving to the next data file starts reading at its byte 0, which
+                            // matches offset 0 for the first tile there. It comes first, so a
+                            // tile that runs to the end of its file is measured in that file.
+                            if (num10 != (int)dataTable.Rows[j]["IDXfile"])
+                            {
+                                num10 = (int)dataTable.Rows[j]["IDXfile"];
+                                binaryReader.Close();
+                                binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + num10.ToString(), FileMode.Open));
+                            }
                             int num11;
                             if ((int)dataTable.Rows[j + 1]["IDXoffset"] > 0)
                             {
@@ -919,14 +930,6 @@ namespace GMDL
                             else
                             {
                                 num11 = Convert.ToInt32(binaryReader.BaseStream.Length) - (int)dataTable.Rows[j]["IDXoffset"];
-                            }
-                            // Moving to the next data file starts reading at its byte 0, which
-                            // matches offset 0 for the first tile there.
-                            if (num10 != (int)dataTable.Rows[j]["IDXfile"])
-                            {
-                                num10 = (int)dataTable.Rows[j]["IDXfile"];
-                                binaryReader.Close();
-                                binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + num10.ToString(), FileMode.Open));
                             }
                             File.WriteAllBytes((string)dataTable.Rows[j]["Location"], binaryReader.ReadBytes(Convert.ToInt32(num11)));
                         }
@@ -1120,9 +1123,9 @@ namespace GMDL
             }
             if (flag)
             {
-                // The writer is opened up front so the catch can always close it. It is closed and
-                // its file deleted at once when no overlay is wanted.
-                StreamWriter streamWriter = new StreamWriter(map_dir + @"/overlay" + combinedZoomString + ".kml");
+                // The writer is opened only when an overlay is wanted, so an earlier run's overlay
+                // file stays otherwise.
+                StreamWriter streamWriter = null;
                 BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
                 LatLonXYcalcs latLonXYcalcs = new LatLonXYcalcs();
                 try
@@ -1133,6 +1136,7 @@ namespace GMDL
                     }
                     if (create_overlay)
                     {
+                        streamWriter = new StreamWriter(map_dir + @"/overlay" + combinedZoomString + ".kml");
                         // The overlay name is the last path segment of map_dir without a trailing
                         // backslash or a leading underscore.
                         string text = map_dir;
@@ -1153,11 +1157,6 @@ namespace GMDL
                         streamWriter.WriteLine("<Folder>");
                         streamWriter.WriteLine("<name>" + text + "</name>");
                         streamWriter.WriteLine("<description>" + (pre_path + " tile overlay").Trim() + "</description>");
-                    }
-                    else
-                    {
-                        streamWriter.Close();
-                        new FileInfo(map_dir + @"/overlay" + combinedZoomString + ".kml").Delete();
                     }
                     string a = "";
                     long num = -1L;
@@ -1305,6 +1304,12 @@ namespace GMDL
                             // runs never touch the data files.
                             if (create_files || only_specified)
                             {
+                                if (num13 != (int)dataTable.Rows[j]["IDXfile"])
+                                {
+                                    num13 = (int)dataTable.Rows[j]["IDXfile"];
+                                    binaryReader.Close();
+                                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + num13.ToString(), FileMode.Open));
+                                }
                                 int num16;
                                 if ((int)dataTable.Rows[j + 1]["IDXoffset"] > 0)
                                 {
@@ -1317,12 +1322,6 @@ namespace GMDL
                                 else
                                 {
                                     num16 = Convert.ToInt32(binaryReader.BaseStream.Length) - (int)dataTable.Rows[j]["IDXoffset"];
-                                }
-                                if (num13 != (int)dataTable.Rows[j]["IDXfile"])
-                                {
-                                    num13 = (int)dataTable.Rows[j]["IDXfile"];
-                                    binaryReader.Close();
-                                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + num13.ToString(), FileMode.Open));
                                 }
                                 if (create_files || (only_specified && (int)dataTable.Rows[j]["z"] == one_zoom))
                                 {
@@ -1417,11 +1416,14 @@ namespace GMDL
                 }
                 catch
                 {
-                    // On failure, the overlay file and the whole tiles folder are removed so a
-                    // rerun passes the existence check.
-                    streamWriter.Close();
-                    new FileInfo(map_dir + @"/overlay" + combinedZoomString + ".kml").Delete();
-                    if (directoryInfo.Exists)
+                    // On failure, the overlay file this run opened and the tiles folder a run that
+                    // writes every tile made are removed so a rerun passes the existence check.
+                    if (streamWriter != null)
+                    {
+                        streamWriter.Close();
+                        new FileInfo(map_dir + @"/overlay" + combinedZoomString + ".kml").Delete();
+                    }
+                    if (create_files && Directory.Exists(directoryInfo.FullName))
                     {
                         directoryInfo.Delete(true);
                     }

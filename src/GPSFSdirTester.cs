@@ -421,6 +421,15 @@ namespace GMDL
 					// A negative offset marks an empty tile, which is counted and never read.
 					if((int)IDX.Rows[i]["IDXoffset"] >= 0){ //if tile not empty...
 
+						// Tiles are stored across numbered GPSFS files; the reader is only
+						// reopened when the file number changes, so consecutive tiles in one file
+						// are read sequentially without seeking. It is reopened before the size
+						// is worked out, so a tile that runs to the end is measured in its file.
+						if(prev_bmp_id != (int)IDX.Rows[i]["IDXfile"]){
+							prev_bmp_id = (int)IDX.Rows[i]["IDXfile"];
+							gpsfs.Close();
+							gpsfs = new BinaryReader(new FileStream(map_name.Text+"/GPSFS"+prev_bmp_id, FileMode.Open));
+						}
 						// Tile size comes from the next entry: a positive next offset gives the
 						// difference, a negative one is negated, and zero means the tile runs to
 						// the end of the stream.
@@ -431,21 +440,18 @@ namespace GMDL
 						else
 							tile_size = Convert.ToInt32(gpsfs.BaseStream.Length) - (int)IDX.Rows[i]["IDXoffset"];
 
-						// Tiles are stored across numbered GPSFS files; the reader is only
-						// reopened when the file number changes, so consecutive tiles in one file
-						// are read sequentially without seeking.
-						if(prev_bmp_id != (int)IDX.Rows[i]["IDXfile"]){
-							prev_bmp_id = (int)IDX.Rows[i]["IDXfile"];
-							gpsfs.Close();
-							gpsfs = new BinaryReader(new FileStream(map_name.Text+"/GPSFS"+prev_bmp_id, FileMode.Open));
-						}
 						TilesSpecified++;
 						try
 						{
 							// Any decode failure is counted as bad and both the row and its
 							// successor go to the error grid, since the size came from the pair.
 							Bitmap frog = new Bitmap(new MemoryStream(gpsfs.ReadBytes(Convert.ToInt32(tile_size))));
-							if(ShowTiles.Checked) tile.Image = frog;
+							if(ShowTiles.Checked){
+								Image shown = tile.Image;
+								tile.Image = frog;
+								if(shown != null) shown.Dispose();
+							}
+							else frog.Dispose();
 							TilesGood++;
 						}
 						catch 

@@ -255,7 +255,10 @@ namespace GMDL
                     x_m = x_mid + (x - x_pos_mid);
                     y_m = y_mid + (y - y_pos_mid);
 
+                    Image shown = ((PictureBox)thisControl).Image;
                     ((PictureBox)thisControl).Image = null;
+                    if (shown != null)
+                        shown.Dispose();
 
                     // Cells left of or above the map stay empty. Cells past the right or bottom
                     // edge are blanked by the size check instead.
@@ -276,7 +279,14 @@ namespace GMDL
                                 reader = new BinaryReader(new FileStream(map_name.Text + "/GPSFS" + myFileStr, FileMode.Open));
                             }
                             reader.BaseStream.Position = file_offset[1];
-                            ((PictureBox)thisControl).Image = new Bitmap(new MemoryStream(reader.ReadBytes(file_offset[2])));
+                            // Bytes that are no picture leave the box empty, like a missing tile.
+                            try
+                            {
+                                ((PictureBox)thisControl).Image = new Bitmap(new MemoryStream(reader.ReadBytes(file_offset[2])));
+                            }
+                            catch
+                            {
+                            }
                         }
                     }
                     Application.DoEvents();
@@ -504,6 +514,7 @@ namespace GMDL
                                         {
                                             Brush brush = new SolidBrush(Color.Transparent);
                                             g.FillRectangle(brush, cropArea1);
+                                            brush.Dispose();
                                             cropArea.Width = 256;
                                             cropArea.Height = 256;
                                             cropArea1.Width = 256;

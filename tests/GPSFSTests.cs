@@ -45,6 +45,25 @@ namespace MapTiles.Tests
         }
 
         [Fact]
+        public void TilesThatEachOpenADataFileKeepTheirLength()
+        {
+            // One level of four growing tiles: the last three each start a data file of their own.
+            string dir = Ui.TempDir();
+            Tiles.Levels(dir, 1, (n, row, col) => new byte[1000 + 100 * (row * 2 + col)]);
+            GPSFS g = new GPSFS();
+            Assert.True(g.CreateGPSFS(dir));
+            Assert.Equal(1200, new FileInfo(Path.Combine(dir, "GPSFS2")).Length);
+            Assert.True(g.ExtractGPSFS(dir));
+            Assert.True(g.ExtractGPSFStoSiteDir(dir, true, false, false, false, "", 0, false));
+            for (int row = 0; row < 2; row++)
+                for (int col = 0; col < 2; col++)
+                {
+                    Assert.Equal(1000 + 100 * (row * 2 + col), new FileInfo(Path.Combine(dir, "GPSFS_Extracted", Tiles.Name(1, row, col))).Length);
+                    Assert.Equal(1000 + 100 * (row * 2 + col), new FileInfo(Path.Combine(dir, "tiles", "1", col.ToString(), row + ".png")).Length);
+                }
+        }
+
+        [Fact]
         public void OldFormatRoundTrip()
         {
             string dir = Source();
@@ -70,8 +89,10 @@ namespace MapTiles.Tests
             Assert.Equal(Color.FromArgb(40, 0, 30).ToArgb(), second.GetPixel(5, 5).ToArgb());
             Bitmap fromBack = g.GetGPSFStileReverse(dir, 19);
             Assert.Equal(Color.FromArgb(80, 0, 30).ToArgb(), fromBack.GetPixel(5, 5).ToArgb());
-            // A missing tile gives the 1x1 failure bitmap.
+            // A missing tile, or a folder with no container, gives the 1x1 failure bitmap.
             Assert.Equal(1, g.GetGPSFStile(dir, 1).Width);
+            Assert.Equal(1, g.GetGPSFStile(Ui.TempDir(), 2).Width);
+            Assert.Equal(1, g.GetGPSFStileReverse(Ui.TempDir(), 19).Width);
         }
 
         [Fact]

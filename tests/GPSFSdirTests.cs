@@ -128,6 +128,29 @@ namespace MapTiles.Tests
         }
 
         [Fact]
+        public void ViewerOneZoomRunsKeepEarlierTilesAndOverlay()
+        {
+            string dir = Packed(false);
+            GPSFSdirViewer v = new GPSFSdirViewer(dir);
+            Ui.Closing(v.Show);
+            Ui.Check(v, "create_overlay", true);
+            Ui.Check(v, "create_overlay_only_bottom", false);
+            Assert.Contains("GPSFS extracted into /tiles/", Ui.Click(v, "GPSFStoSiteDirWoLL_Click").Single());
+            string overlay = File.ReadAllText(Path.Combine(dir, "overlay all.kml"));
+
+            Ui.Check(v, "create_files", false);
+            Ui.Check(v, "OnlySpecified", true);
+            Ui.Check(v, "create_overlay", false);
+            Assert.Contains("GPSFS extracted into /tiles/", Ui.Click(v, "GPSFStoSiteDirWoLL_Click").Single());
+            Assert.Equal(overlay, File.ReadAllText(Path.Combine(dir, "overlay all.kml")));
+
+            File.Move(Path.Combine(dir, "GPSFS2"), Path.Combine(dir, "GPSFS2.away"));
+            Assert.Contains("Something went wrong", Ui.Click(v, "GPSFStoSiteDirWoLL_Click").Single());
+            Assert.True(File.Exists(Path.Combine(dir, "tiles", "3", "3", "5.png")));
+            v.Close();
+        }
+
+        [Fact]
         public void TesterCountsTilesAndSavesTheIndexOnce()
         {
             string dir = Packed(true);
