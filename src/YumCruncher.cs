@@ -497,11 +497,11 @@ namespace GMDL
 						string f = dr["file"].ToString();
 						f = f.Substring(0, f.LastIndexOf(".")); // remove .ext
 
-						yum.WriteLine("      <SourceMap DisplayName=\"" + f + "\" Expanded=\"False\" id=\"" + id.ToString() + "\">");
+						yum.WriteLine("      <SourceMap DisplayName=\"" + System.Security.SecurityElement.Escape(f) + "\" Expanded=\"False\" id=\"" + id.ToString() + "\">");
 						yum.WriteLine("        <Document>");
 						// Filename is the bare name, so dir.yum must stay in the folder with the
 						// PNGs.
-						yum.WriteLine("          <FileDocument Filename=\"" + dr["file"].ToString() + "\" PageNumber=\"0\" />");
+						yum.WriteLine("          <FileDocument Filename=\"" + System.Security.SecurityElement.Escape(dr["file"].ToString()) + "\" PageNumber=\"0\" />");
 						yum.WriteLine("        </Document>");
 						yum.WriteLine("        <SourceMapInfo>");
 						yum.WriteLine("          <MapFileURL url=\"\" />");
@@ -535,7 +535,6 @@ namespace GMDL
 
 						FileStream image = new FileStream(this.Dir.Text + "\\"+dr["file"].ToString(),FileMode.Open);
 						Bitmap b = new Bitmap(image);
-						image.Close();
 
 						h = b.Height;
 						w = b.Width;
@@ -665,6 +664,7 @@ namespace GMDL
 						}
 						#endregion
 						b.Dispose();
+						image.Close();
 
 						// Pixel rows count down from the top, so the height is flipped to make lat
 						// grow upward. With h = 1000 and TL found at i = 10, j = 20, aH = 980 and

@@ -66,6 +66,15 @@ namespace MapTiles.Tests
             Assert.Equal("0.05", br.Attributes["lat"].Value);
             Assert.Equal("0.9", br.Attributes["lon"].Value);
             Assert.Contains("dir.yum already there", Ui.Click(yum, "DirToYUM_Click").Single());
+
+            string marks = Path.Combine(dir, "marks");
+            Directory.CreateDirectory(marks);
+            File.Copy(Path.Combine(dir, "a.png"), Path.Combine(marks, "R&D \"1\".png"));
+            Ui.Set(yum, "Dir", marks);
+            Assert.Contains("Done 1 files", Ui.Click(yum, "DirToYUM_Click").Single());
+            XmlNode map = Load(Path.Combine(marks, "dir.yum")).GetElementsByTagName("SourceMap")[0];
+            Assert.Equal("R&D \"1\"", map.Attributes["DisplayName"].Value);
+            Assert.Equal("R&D \"1\".png", map.SelectSingleNode("Document/FileDocument").Attributes["Filename"].Value);
         }
 
         [Fact]
