@@ -289,7 +289,7 @@ namespace GMDL {
                                     gpsfsChangedSpot=LocalGPSFStemp.Checked;
                                 }
                         string correct_name=map_name.Text;
-                        if((LocalGPSFStemp.Checked)&&(gpsfsChangedSpot)){
+                        if(gpsfsChangedSpot){
                             map_name.Text=this.ran.Next(100000,999999).ToString();
                             DI=new DirectoryInfo(map_name.Text);
                         }
@@ -588,9 +588,7 @@ namespace GMDL {
                     }catch{
                     }
                     System.IO.FileStream FS = new System.IO.FileStream(OFD.FileName, System.IO.FileMode.Open);
-                    Bitmap tempSrc;
-                    using(Bitmap FSImage=new Bitmap(FS)) tempSrc=new Bitmap(FSImage);
-                    FS.Close();
+                    Bitmap tempSrc=new Bitmap(FS);
 
                     int tempX;
                     int tempY;
@@ -607,6 +605,7 @@ namespace GMDL {
                     cutLeft=System.Convert.ToInt32((newLon0-dtopLon)/(newLon0-newLon1)*imgSize*256);                    
                     Bitmap tempSrc2=(Bitmap)tempSrc.GetThumbnailImage(tempX, tempY, new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);
                     tempSrc.Dispose();
+                    FS.Close();
 
                     // This canvas is filled white, so areas outside the placed picture come out as
                     // near-uniform tiles. Those tiles are small enough to be dropped as empty.
@@ -746,9 +745,7 @@ namespace GMDL {
                 System.IO.Directory.SetCurrentDirectory(curr);
                 if (OFD.FileName != "") {
                     System.IO.FileStream FS = new System.IO.FileStream(OFD.FileName, System.IO.FileMode.Open);
-                    Bitmap PickupImage;
-                    using (Bitmap FSImage = new Bitmap(FS)) PickupImage = new Bitmap(FSImage);
-                    FS.Close();
+                    Bitmap PickupImage = new Bitmap(FS);
                     bool gtg = true;
                     int targetSize=PickupImage.Width;
                     if(targetSize<PickupImage.Height)
@@ -772,6 +769,7 @@ namespace GMDL {
                         int cutLeft=System.Convert.ToInt32((sz2-resizedWidth)/2m);
                         Bitmap TmpSourceImg=(Bitmap)PickupImage.GetThumbnailImage(resizedWidth,resizedHeight,new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback),IntPtr.Zero);
                         PickupImage.Dispose();
+                        FS.Close();
 
                         source_image=new Bitmap(sz2,sz2);
                         processed_source=true;            // let's not process, we've done it already
@@ -810,6 +808,7 @@ namespace GMDL {
                     }
                     else {
                         PickupImage.Dispose();
+                        FS.Close();
                         MessageBox.Show("This would generate a "+(sz2/256)+" map, max is 32 for now (due to Bitmap's ~54*256^2 limit), try again with a smaller source image");
                     }
                 }
