@@ -25,35 +25,26 @@ namespace GMDL
         /// </summary>
         public bool CreateGPSFS(string map_dir)
         {
-            bool flag = true;
-            if (new DirectoryInfo(map_dir).Exists)
+            bool success = true;
+            if (!new DirectoryInfo(map_dir).Exists)
             {
-                flag = true;
+                success = false;
             }
-            else
+            else if (new FileInfo(map_dir + @"\GPSFS").Exists)
             {
-                flag = false;
+                success = false;
             }
-
-            if (flag)
-            {
-                if (new FileInfo(map_dir + @"\GPSFS").Exists)
-                {
-                    flag = false;
-                }
-            }
-            bool result;
-            if (flag)
+            if (success)
             {
                 // FileMode.CreateNew throws if the file appeared after the check, so an existing
                 // container is never overwritten.
                 BinaryWriter binaryWriter = new BinaryWriter(new FileStream(map_dir + @"\GPSFS", FileMode.CreateNew));
                 try
                 {
-                    long use_z = -1L;
-                    long use_x = -1L;
-                    long max_zoom = 0L;
-                    long lat_lon_on = -1L;
+                    long start_x = -1L;
+                    long start_y = -1L;
+                    long min_zoom = 0L;
+                    long map_type = -1L;
                     long gpsfs_total_tiles = -1L;
                     DataTable dataTable = new DataTable();
                     // When present, coords.txt holds three space-separated integers on its first
@@ -62,16 +53,14 @@ namespace GMDL
                     if (new FileInfo(map_dir + @"/coords.txt").Exists)
                     {
                         StreamReader streamReader = new StreamReader(map_dir + @"/coords.txt");
-                        string text = streamReader.ReadLine();
+                        string coords = streamReader.ReadLine();
                         streamReader.Close();
-                        use_z = long.Parse(text.Substring(0, text.IndexOf(" ")));
-                        use_x = long.Parse(text.Substring(text.IndexOf(" ") + 1, text.IndexOf(" ", text.IndexOf(" ") + 1) - 1 - text.IndexOf(" ")));
-                        max_zoom = long.Parse(text.Substring(text.IndexOf(" ", text.IndexOf(" ") + 1) + 1, text.Length - 1 - text.IndexOf(" ", text.IndexOf(" ") + 1)));
+                        start_x = long.Parse(coords.Substring(0, coords.IndexOf(" ")));
+                        start_y = long.Parse(coords.Substring(coords.IndexOf(" ") + 1, coords.IndexOf(" ", coords.IndexOf(" ") + 1) - 1 - coords.IndexOf(" ")));
+                        min_zoom = long.Parse(coords.Substring(coords.IndexOf(" ", coords.IndexOf(" ") + 1) + 1, coords.Length - 1 - coords.IndexOf(" ", coords.IndexOf(" ") + 1)));
                     }
 
-                    int largest_scale;
-
-                    largest_scale = 0;
+                    int largest_scale = 0;
                     // The largest "<n>x" folder sets the tile count for every level. Level n has
                     // (largest*2/n) squared tiles.
                     foreach (DirectoryInfo directoryInfo in new DirectoryInfo(map_dir).GetDirectories("*x"))
@@ -81,14 +70,14 @@ namespace GMDL
                             largest_scale = int.Parse(directoryInfo.Name.Replace("x", ""));
                         }
                     }
-                    string text2 = "png";
+                    string tileType = "png";
                     if (largest_scale > 0)
                     {
                         // The tile type is decided only by whether the largest level's row 000
                         // holds any jpg. Otherwise png is assumed.
                         if (new DirectoryInfo(new DirectoryInfo(map_dir).FullName + "/" + largest_scale.ToString() + "x/000").GetFiles("*.jpg").Length > 0)
                         {
-                            text2 = "jpg";
+                            tileType = "jpg";
                         }
                     }
                     else
@@ -99,13 +88,13 @@ namespace GMDL
                     }
                     // The fourth header field records the tile type: 0 means png and any other
                     // value means jpg.
-                    if (text2 == "png")
+                    if (tileType == "png")
                     {
-                        lat_lon_on = 0L;
+                        map_type = 0L;
                     }
                     else
                     {
-                        lat_lon_on = 1L;
+                        map_type = 1L;
                     }
                     // Example: largest_scale 4 gives 64 + 16 + 4 = 84 tiles.
                     gpsfs_total_tiles = TotalTiles(largest_scale);
@@ -121,10 +110,10 @@ namespace GMDL
                     binaryWriter.Write('V');
                     binaryWriter.Write('0');
                     binaryWriter.Write('1');
-                    binaryWriter.Write(use_z);
-                    binaryWriter.Write(use_x);
-                    binaryWriter.Write(max_zoom);
-                    binaryWriter.Write(lat_lon_on);
+                    binaryWriter.Write(start_x);
+                    binaryWriter.Write(start_y);
+                    binaryWriter.Write(min_zoom);
+                    binaryWriter.Write(map_type);
                     binaryWriter.Write(gpsfs_total_tiles);
                     dataTable.Columns.Add("Location", typeof(string));
                     dataTable.Columns.Add("Size", typeof(int));
@@ -134,16 +123,14 @@ namespace GMDL
                     // Order is level (1x, 2x, 4x...), then row, then column. Readers rebuild the
                     // same order purely from the tile count, so changing it breaks every existing
                     // container.
-                    for (int j = 1; j <= largest_scale; j *= 2)
+                    for (int scale = 1; scale <= largest_scale; scale *= 2)
                     {
-                        for (int k = 0; k < largest_scale * 2 / j; k++)
+                        for (int row = 0; row < largest_scale * 2 / scale; row++)
                         {
-
-                            int l = 0;
-                            while (l < largest_scale * 2 / j)
+                            for (int col = 0; col < largest_scale * 2 / scale; col++)
                             {
                                 DataRow dataRow = dataTable.NewRow();
-                                FileInfo fileInfo = new FileInfo(map_dir + "/" + j.ToString() + "x/" + k.ToString("000") + "/" + j.ToString() + "x" + k.ToString("000") + l.ToString("000") + "." + text2);
+                                FileInfo fileInfo = new FileInfo(map_dir + "/" + scale.ToString() + "x/" + row.ToString("000") + "/" + scale.ToString() + "x" + row.ToString("000") + col.ToString("000") + "." + tileType);
 
                                 if (fileInfo.Exists)
                                 {
@@ -159,51 +146,47 @@ namespace GMDL
                                     dataRow["Size"] = 0;
                                 }
                                 dataTable.Rows.Add(dataRow);
-                                l++;
                             }
                         }
                     }
 
                     // This sentinel stands for the 8-byte GPSFSEOF trailer. It gives the last real
                     // tile a following index entry to measure its length against.
-                    DataRow dataRow2 = dataTable.NewRow();
-                    dataRow2["Location"] = "";
-                    dataRow2["Size"] = 8;
-                    dataTable.Rows.Add(dataRow2);
-                    // This local shadows the field. Here it counts the current output file, while
-                    // this.num_files stays the split limit.
-                    int num_files = 0;
+                    DataRow endRow = dataTable.NewRow();
+                    endRow["Location"] = "";
+                    endRow["Size"] = 8;
+                    dataTable.Rows.Add(endRow);
+                    int file_index = 0;
                     // Target bytes per output file. Example: 50 MB of tiles over 5 files gives a
                     // 10 MB threshold. Offsets are Int32, so each file must stay below 2 GiB.
-                    int data_size = Convert.ToInt32(gpsfs_total_file_size / this.num_files);
+                    int data_size = Convert.ToInt32(gpsfs_total_file_size / num_files);
                     // The first tile starts after the header and (tiles + 1) 8-byte index entries.
                     // Example: 84 tiles gives 48 + 85 * 8 = 728.
                     int file_pos = 48 + (Convert.ToInt32(gpsfs_total_tiles) + 1) * 8;
                     int last_size = 0;
-                    foreach (object obj in dataTable.Rows)
+                    foreach (DataRow tileRow in dataTable.Rows)
                     {
-                        dataRow2 = (DataRow)obj;
                         // A new file starts only between rows, never inside a tile, and never
                         // beyond the last allowed file. The last file therefore takes any
                         // overflow.
-                        if (file_pos > data_size && num_files + 1 < this.num_files)
+                        if (file_pos > data_size && file_index + 1 < num_files)
                         {
                             file_pos = 0;
-                            num_files++;
+                            file_index++;
                         }
-                        dataRow2["IDXfile"] = num_files;
+                        tileRow["IDXfile"] = file_index;
                         // A missing tile stores minus the previous row's size, so a reader at the
                         // tile before can still compute its length from the next entry. -1 marks a
                         // missing tile that follows a missing or zero-size one.
-                        if ((string)dataRow2["Location"] == "")
+                        if ((string)tileRow["Location"] == "")
                         {
                             if (last_size == 0)
                             {
-                                dataRow2["IDXoffset"] = -1;
+                                tileRow["IDXoffset"] = -1;
                             }
                             else
                             {
-                                dataRow2["IDXoffset"] = -1 * last_size;
+                                tileRow["IDXoffset"] = -1 * last_size;
                             }
                         }
                         else
@@ -211,38 +194,36 @@ namespace GMDL
                             // Offsets are relative to the start of the file named by IDXfile. A
                             // tile that opens a new file gets offset 0, which readers treat as
                             // present.
-                            dataRow2["IDXoffset"] = file_pos;
+                            tileRow["IDXoffset"] = file_pos;
                         }
-                        last_size = (int)dataRow2["Size"];
-                        file_pos += (int)dataRow2["Size"];
+                        last_size = (int)tileRow["Size"];
+                        file_pos += (int)tileRow["Size"];
                     }
 
                     // The whole index is written before any tile data. The offsets computed above
                     // therefore have to match the byte order of the data loop exactly.
-                    foreach (object obj2 in dataTable.Rows)
+                    foreach (DataRow tileRow in dataTable.Rows)
                     {
-                        dataRow2 = (DataRow)obj2;
-                        binaryWriter.Write((int)dataRow2["IDXfile"]);
-                        binaryWriter.Write((int)dataRow2["IDXoffset"]);
+                        binaryWriter.Write((int)tileRow["IDXfile"]);
+                        binaryWriter.Write((int)tileRow["IDXoffset"]);
                     }
-                    num_files = 0;
-                    foreach (object obj3 in dataTable.Rows)
+                    file_index = 0;
+                    foreach (DataRow tileRow in dataTable.Rows)
                     {
-                        dataRow2 = (DataRow)obj3;
                         // The sentinel and missing rows have empty locations, so only real tiles
                         // are copied.
-                        if ((string)dataRow2["Location"] != "")
+                        if ((string)tileRow["Location"] != "")
                         {
                             // Data files are switched in the same order the offsets were assigned,
                             // so each tile lands at its recorded offset.
-                            if (num_files != (int)dataRow2["IDXfile"])
+                            if (file_index != (int)tileRow["IDXfile"])
                             {
-                                num_files = (int)dataRow2["IDXfile"];
+                                file_index = (int)tileRow["IDXfile"];
                                 binaryWriter.Close();
-                                binaryWriter = new BinaryWriter(new FileStream(map_dir + "/GPSFS" + num_files.ToString(), FileMode.CreateNew));
+                                binaryWriter = new BinaryWriter(new FileStream(map_dir + "/GPSFS" + file_index.ToString(), FileMode.CreateNew));
                             }
 
-                            binaryWriter.Write(File.ReadAllBytes((string)dataRow2["Location"]));
+                            binaryWriter.Write(File.ReadAllBytes((string)tileRow["Location"]));
                         }
                     }
 
@@ -259,12 +240,12 @@ namespace GMDL
 
                     // Empty files are created for any unused split slots, so a container always
                     // consists of exactly num_files files.
-                    num_files++;
-                    while (num_files < this.num_files)
+                    file_index++;
+                    while (file_index < num_files)
                     {
                         binaryWriter.Close();
-                        binaryWriter = new BinaryWriter(new FileStream(map_dir + "/GPSFS" + num_files.ToString(), FileMode.CreateNew));
-                        num_files++;
+                        binaryWriter = new BinaryWriter(new FileStream(map_dir + "/GPSFS" + file_index.ToString(), FileMode.CreateNew));
+                        file_index++;
                     }
                     binaryWriter.Close();
                 }
@@ -274,21 +255,14 @@ namespace GMDL
                     // left to block a retry through the existence check.
                     binaryWriter.Close();
                     new FileInfo(map_dir + "/GPSFS").Delete();
-
-
-                    for (int k = 1; k < this.num_files; k++)
+                    for (int k = 1; k < num_files; k++)
                     {
                         new FileInfo(map_dir + "/GPSFS" + k.ToString()).Delete();
                     }
-                    flag = false;
+                    success = false;
                 }
-                result = flag;
             }
-            else
-            {
-                result = flag;
-            }
-            return result;
+            return success;
         }
 
         /// <summary>
@@ -298,16 +272,16 @@ namespace GMDL
         /// </summary>
         public bool CreateGPSFSfromSite(string map_dir, int Zoom, int X, int Y, int Min_zoom, string Ext)
         {
-            bool flag = true;
+            bool success = true;
             if (!new DirectoryInfo(map_dir).Exists)
             {
-                flag = false;
+                success = false;
             }
             else if (new FileInfo(map_dir + @"\GPSFS").Exists)
             {
-                flag = false;
+                success = false;
             }
-            if (flag)
+            if (success)
             {
                 BinaryWriter binaryWriter = new BinaryWriter(new FileStream(map_dir + @"\GPSFS", FileMode.CreateNew));
                 try
@@ -315,21 +289,20 @@ namespace GMDL
                     DataTable dataTable = new DataTable();
                     // The start tile is scaled down to Min_zoom coordinates. Example: Zoom 10,
                     // Min_zoom 12, X 5 gives 5 * 2^-2, and Convert.ToInt64 rounds 1.25 to 1.
-                    long start_x = Convert.ToInt64(X * Math.Pow(2.0, (double)(Zoom - Min_zoom)));
-                    long start_y = Convert.ToInt64(Y * Math.Pow(2.0, (double)(Zoom - Min_zoom)));
+                    long start_x = Convert.ToInt64(X * Math.Pow(2.0, Zoom - Min_zoom));
+                    long start_y = Convert.ToInt64(Y * Math.Pow(2.0, Zoom - Min_zoom));
                     long min_zoom = Min_zoom;
                     // Example: Zoom 12, Min_zoom 10 gives largest_scale 4, so the finest level is
                     // 8x8 tiles.
-                    int largest_scale = Convert.ToInt32(Math.Pow(2.0, (double)(Zoom - Min_zoom)));
-                    string tileType = Ext;
-                    long lat_lon_on;
-                    if (tileType == "png")
+                    int largest_scale = Convert.ToInt32(Math.Pow(2.0, Zoom - Min_zoom));
+                    long map_type;
+                    if (Ext == "png")
                     {
-                        lat_lon_on = 0L;
+                        map_type = 0L;
                     }
                     else
                     {
-                        lat_lon_on = 1L;
+                        map_type = 1L;
                     }
                     long gpsfs_total_tiles = TotalTiles(largest_scale);
 
@@ -346,7 +319,7 @@ namespace GMDL
                     binaryWriter.Write(start_x);
                     binaryWriter.Write(start_y);
                     binaryWriter.Write(min_zoom);
-                    binaryWriter.Write(lat_lon_on);
+                    binaryWriter.Write(map_type);
                     binaryWriter.Write(gpsfs_total_tiles);
                     dataTable.Columns.Add("Location", typeof(string));
                     dataTable.Columns.Add("Size", typeof(int));
@@ -365,7 +338,7 @@ namespace GMDL
                             for (int col = 0; col < largest_scale * 2 / scale; col++)
                             {
                                 DataRow dataRow = dataTable.NewRow();
-                                FileInfo fileInfo = new FileInfo(map_dir + "/" + zoom_dir.ToString() + "/" + (tile_x + col).ToString() + "/" + (tile_y + row).ToString() + "." + tileType);
+                                FileInfo fileInfo = new FileInfo(map_dir + "/" + zoom_dir.ToString() + "/" + (tile_x + col).ToString() + "/" + (tile_y + row).ToString() + "." + Ext);
                                 if (fileInfo.Exists)
                                 {
                                     dataRow["Location"] = fileInfo.FullName;
@@ -469,10 +442,10 @@ namespace GMDL
                     {
                         new FileInfo(map_dir + "/GPSFS" + k.ToString()).Delete();
                     }
-                    flag = false;
+                    success = false;
                 }
             }
-            return flag;
+            return success;
         }
 
         /// <summary>
@@ -481,34 +454,34 @@ namespace GMDL
         /// </summary>
         public bool CreateOldGPSFS(string map_dir)
         {
-            bool flag = true;
+            bool success = true;
             if (!new DirectoryInfo(map_dir).Exists)
             {
-                flag = false;
+                success = false;
             }
             else if (new FileInfo(map_dir + @"\GPSFS").Exists)
             {
-                flag = false;
+                success = false;
             }
-            if (flag)
+            if (success)
             {
                 BinaryWriter binaryWriter = new BinaryWriter(new FileStream(map_dir + @"\GPSFS", FileMode.CreateNew));
                 try
                 {
-                    long use_z = -1L;
-                    long use_x = -1L;
-                    long max_zoom = 0L;
-                    long lat_lon_on = -1L;
+                    long start_x = -1L;
+                    long start_y = -1L;
+                    long min_zoom = 0L;
+                    long map_type = -1L;
                     long gpsfs_total_tiles = -1L;
                     DataTable dataTable = new DataTable();
                     if (new FileInfo(map_dir + @"/coords.txt").Exists)
                     {
                         StreamReader streamReader = new StreamReader(map_dir + @"/coords.txt");
-                        string text = streamReader.ReadLine();
+                        string coords = streamReader.ReadLine();
                         streamReader.Close();
-                        use_z = long.Parse(text.Substring(0, text.IndexOf(" ")));
-                        use_x = long.Parse(text.Substring(text.IndexOf(" ") + 1, text.IndexOf(" ", text.IndexOf(" ") + 1) - 1 - text.IndexOf(" ")));
-                        max_zoom = long.Parse(text.Substring(text.IndexOf(" ", text.IndexOf(" ") + 1) + 1, text.Length - 1 - text.IndexOf(" ", text.IndexOf(" ") + 1)));
+                        start_x = long.Parse(coords.Substring(0, coords.IndexOf(" ")));
+                        start_y = long.Parse(coords.Substring(coords.IndexOf(" ") + 1, coords.IndexOf(" ", coords.IndexOf(" ") + 1) - 1 - coords.IndexOf(" ")));
+                        min_zoom = long.Parse(coords.Substring(coords.IndexOf(" ", coords.IndexOf(" ") + 1) + 1, coords.Length - 1 - coords.IndexOf(" ", coords.IndexOf(" ") + 1)));
                     }
 
                     int largest_scale = 0;
@@ -533,11 +506,11 @@ namespace GMDL
                     }
                     if (tileType == "png")
                     {
-                        lat_lon_on = 0L;
+                        map_type = 0L;
                     }
                     else
                     {
-                        lat_lon_on = 1L;
+                        map_type = 1L;
                     }
                     gpsfs_total_tiles = TotalTiles(largest_scale);
 
@@ -549,10 +522,10 @@ namespace GMDL
                     binaryWriter.Write('V');
                     binaryWriter.Write('0');
                     binaryWriter.Write('1');
-                    binaryWriter.Write(use_z);
-                    binaryWriter.Write(use_x);
-                    binaryWriter.Write(max_zoom);
-                    binaryWriter.Write(lat_lon_on);
+                    binaryWriter.Write(start_x);
+                    binaryWriter.Write(start_y);
+                    binaryWriter.Write(min_zoom);
+                    binaryWriter.Write(map_type);
                     binaryWriter.Write(gpsfs_total_tiles);
                     dataTable.Columns.Add("Location", typeof(string));
                     // This table uses long columns because positions here are absolute within one
@@ -631,10 +604,10 @@ namespace GMDL
                 {
                     binaryWriter.Close();
                     new FileInfo(map_dir + "/GPSFS").Delete();
-                    flag = false;
+                    success = false;
                 }
             }
-            return flag;
+            return success;
         }
 
         /// <summary>
@@ -643,16 +616,16 @@ namespace GMDL
         /// </summary>
         public long TotalTiles(int top_dir)
         {
-            long num = 0L;
+            long total = 0L;
             int i = 1;
-            int num2 = 2;
+            int side = 2;
             while (i <= top_dir)
             {
-                num += (long)(num2 * num2);
+                total += side * side;
                 i *= 2;
-                num2 *= 2;
+                side *= 2;
             }
-            return num;
+            return total;
         }
 
         /// <summary>
@@ -661,46 +634,45 @@ namespace GMDL
         /// </summary>
         public Bitmap GetGPSFStileReverse(string map_dir, int tile_num)
         {
-            int offset;
-            int val1, val2;
+            int file_index, offset, size;
             Bitmap result = new Bitmap(1, 1);
             BinaryReader binaryReader = null;
             try
             {
                 binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
                 binaryReader.BaseStream.Position = 40L;
-                int num = Convert.ToInt32(binaryReader.ReadInt64());
+                int total_tiles = Convert.ToInt32(binaryReader.ReadInt64());
                 // Example: with 84 tiles, tile_num 84 reads entry 0, the first tile.
-                int position = 48 + (num - tile_num) * 8;
+                int position = 48 + (total_tiles - tile_num) * 8;
                 binaryReader.BaseStream.Position = position;
                 // The entry holds the file number then the offset. The next two ints are the
                 // following entry, of which only the offset is used.
+                file_index = binaryReader.ReadInt32();
                 offset = binaryReader.ReadInt32();
-                val1 = binaryReader.ReadInt32();
                 binaryReader.ReadInt32();
-                val2 = binaryReader.ReadInt32();
-                if (offset != 0)
+                size = binaryReader.ReadInt32();
+                if (file_index != 0)
                 {
                     binaryReader.Close();
-                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + offset.ToString(), FileMode.Open));
+                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + file_index.ToString(), FileMode.Open));
                 }
                 // A negative next offset holds this tile's size. A positive one is the next start.
                 // Zero means the next tile opens a new file, so this tile runs to the end of its
                 // file.
-                if (val2 < 0)
+                if (size < 0)
                 {
-                    val2 = val2 * -1;
+                    size = size * -1;
                 }
-                else if (val2 > 0)
+                else if (size > 0)
                 {
-                    val2 -= val1;
+                    size -= offset;
                 }
                 else
                 {
-                    val2 = Convert.ToInt32(binaryReader.BaseStream.Length) - val1;
+                    size = Convert.ToInt32(binaryReader.BaseStream.Length) - offset;
                 }
-                binaryReader.BaseStream.Position = val1;
-                result = new Bitmap(new MemoryStream(binaryReader.ReadBytes(val2)));
+                binaryReader.BaseStream.Position = offset;
+                result = new Bitmap(new MemoryStream(binaryReader.ReadBytes(size)));
                 binaryReader.Close();
             }
             catch
@@ -722,37 +694,37 @@ namespace GMDL
         /// </summary>
         public Bitmap GetGPSFStile(string map_dir, int tile_num)
         {
-            int offset = 48 + (tile_num - 1) * 8;
-            int val1, val2;
+            int position = 48 + (tile_num - 1) * 8;
+            int file_index, offset, size;
             Bitmap result = new Bitmap(1, 1);
             BinaryReader binaryReader = null;
             try
             {
                 binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
-                binaryReader.BaseStream.Position = offset;
-                val1 = binaryReader.ReadInt32();
-                val2 = binaryReader.ReadInt32();
-                binaryReader.ReadInt32();
+                binaryReader.BaseStream.Position = position;
+                file_index = binaryReader.ReadInt32();
                 offset = binaryReader.ReadInt32();
-                if (val1 != 0)
+                binaryReader.ReadInt32();
+                size = binaryReader.ReadInt32();
+                if (file_index != 0)
                 {
                     binaryReader.Close();
-                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + val1.ToString(), FileMode.Open));
+                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + file_index.ToString(), FileMode.Open));
                 }
-                if (offset < 0)
+                if (size < 0)
                 {
-                    offset = offset * -1;
+                    size = size * -1;
                 }
-                else if (offset > 0)
+                else if (size > 0)
                 {
-                    offset -= val2;
+                    size -= offset;
                 }
                 else
                 {
-                    offset = Convert.ToInt32(binaryReader.BaseStream.Length) - val2;
+                    size = Convert.ToInt32(binaryReader.BaseStream.Length) - offset;
                 }
-                binaryReader.BaseStream.Position = val2;
-                result = new Bitmap(new MemoryStream(binaryReader.ReadBytes(offset)));
+                binaryReader.BaseStream.Position = offset;
+                result = new Bitmap(new MemoryStream(binaryReader.ReadBytes(size)));
                 binaryReader.Close();
             }
             catch
@@ -774,209 +746,21 @@ namespace GMDL
         /// </summary>
         public bool ExtractGPSFS(string map_dir)
         {
-            bool flag = true;
+            bool success = true;
             if (!new DirectoryInfo(map_dir).Exists)
             {
-                flag = false;
+                success = false;
             }
             else if (!new FileInfo(map_dir + @"\GPSFS").Exists)
             {
-                flag = false;
-            }
-            DirectoryInfo directoryInfo = new DirectoryInfo(map_dir + @"\GPSFS_Extracted");
-            if (directoryInfo.Exists)
-            {
-                flag = false;
-            }
-            if (flag)
-            {
-                BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
-                try
-                {
-                    directoryInfo.Create();
-                    string text = "";
-                    long num = -1L;
-                    long num2 = -1L;
-                    long num3 = 0L;
-                    long num4 = -1L;
-                    long num5 = -1L;
-                    // The eight tag bytes are read and not checked.
-                    text += binaryReader.ReadChar();
-                    text += binaryReader.ReadChar();
-                    text += binaryReader.ReadChar();
-                    text += binaryReader.ReadChar();
-                    text += binaryReader.ReadChar();
-                    text += binaryReader.ReadChar();
-                    text += binaryReader.ReadChar();
-                    text += binaryReader.ReadChar();
-                    num = binaryReader.ReadInt64();
-                    num2 = binaryReader.ReadInt64();
-                    num3 = binaryReader.ReadInt64();
-                    num4 = binaryReader.ReadInt64();
-                    num5 = binaryReader.ReadInt64();
-                    // coords.txt is rewritten only when the header holds real coordinates and not
-                    // the -1 placeholders.
-                    if (num >= 0L && num2 >= 0L)
-                    {
-                        StreamWriter streamWriter = new StreamWriter(map_dir + @"/GPSFS_Extracted/coords.txt");
-                        streamWriter.WriteLine(string.Concat(new string[]
-                        {
-                            num.ToString(),
-                            " ",
-                            num2.ToString(),
-                            " ",
-                            num3.ToString()
-                        }));
-                        streamWriter.Close();
-                    }
-                    string text2;
-                    if (num4 == 0L)
-                    {
-                        text2 = "png";
-                    }
-                    else
-                    {
-                        text2 = "jpg";
-                    }
-                    DataTable dataTable = new DataTable();
-                    dataTable.Columns.Add("Location", typeof(string));
-                    dataTable.Columns.Add("IDXfile", typeof(int));
-                    dataTable.Columns.Add("IDXoffset", typeof(int));
-                    int num6 = 0;
-                    int num7 = 0;
-                    // Recovers largest_scale by trying 1, 2, 3... until TotalTiles reaches the
-                    // stored count. Example: 84 gives 4, since 3 and 4 both give 84 but 4 is
-                    // reached first.
-                    while (num7 < num5)
-                    {
-                        num6++;
-                        num7 = Convert.ToInt32(this.TotalTiles(num6));
-                    }
-                    int num8 = 1;
-                    while (num8 <= num6)
-                    {
-                        new DirectoryInfo(map_dir + @"/GPSFS_Extracted/" + num8.ToString() + "x").Create();
-                        for (int i = 0; i < num6 * 2 / num8; i++)
-                        {
-                            new DirectoryInfo(string.Concat(new string[]
-                            {
-                                map_dir,
-                                @"/GPSFS_Extracted/",
-                                num8.ToString(),
-                                "x/",
-                                i.ToString("000")
-                            })).Create();
-                            int num9 = 0;
-                            while (num9 < num6 * 2 / num8)
-                            {
-                                DataRow dataRow = dataTable.NewRow();
-                                dataRow["Location"] = string.Concat(new string[]
-                                {
-                                    map_dir,
-                                    @"/GPSFS_Extracted/",
-                                    num8.ToString(),
-                                    "x/",
-                                    i.ToString("000"),
-                                    "/",
-                                    num8.ToString(),
-                                    "x",
-                                    i.ToString("000"),
-                                    num9.ToString("000"),
-                                    ".",
-                                    text2
-                                });
-                                // The index is read in the same level, row, column order it was
-                                // written, so each entry pairs with its path.
-                                dataRow["IDXfile"] = binaryReader.ReadInt32();
-                                dataRow["IDXoffset"] = binaryReader.ReadInt32();
-                                dataTable.Rows.Add(dataRow);
-                                num9++;
-                            }
-                        }
-                        num8 *= 2;
-                    }
-                    DataRow dataRow2 = dataTable.NewRow();
-                    dataRow2["Location"] = "";
-                    dataRow2["IDXfile"] = binaryReader.ReadInt32();
-                    dataRow2["IDXoffset"] = binaryReader.ReadInt32();
-                    dataTable.Rows.Add(dataRow2);
-                    int num10 = 0;
-                    // The reader is still positioned just after the index in GPSFS, which is where
-                    // the first tile starts. Tiles are read sequentially, so no seeking is needed.
-                    for (int j = 0; j < num5; j++)
-                    {
-                        // Offsets of 0 or more are real tiles, and 0 is a tile that opens a new
-                        // file.
-                        if ((int)dataTable.Rows[j]["IDXoffset"] >= 0)
-                        {
-                            // Moving to the next data file starts reading at its byte 0, which
-                            // matches offset 0 for the first tile there. It comes first, so a
-                            // tile that runs to the end of its file is measured in that file.
-                            if (num10 != (int)dataTable.Rows[j]["IDXfile"])
-                            {
-                                num10 = (int)dataTable.Rows[j]["IDXfile"];
-                                binaryReader.Close();
-                                binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + num10.ToString(), FileMode.Open));
-                            }
-                            int num11;
-                            if ((int)dataTable.Rows[j + 1]["IDXoffset"] > 0)
-                            {
-                                num11 = (int)dataTable.Rows[j + 1]["IDXoffset"] - (int)dataTable.Rows[j]["IDXoffset"];
-                            }
-                            else if ((int)dataTable.Rows[j + 1]["IDXoffset"] < 0)
-                            {
-                                num11 = (int)dataTable.Rows[j + 1]["IDXoffset"] * -1;
-                            }
-                            else
-                            {
-                                num11 = Convert.ToInt32(binaryReader.BaseStream.Length) - (int)dataTable.Rows[j]["IDXoffset"];
-                            }
-                            File.WriteAllBytes((string)dataTable.Rows[j]["Location"], binaryReader.ReadBytes(Convert.ToInt32(num11)));
-                        }
-                    }
-                    // Row folders whose tiles were all missing are removed after extraction.
-                    foreach (DirectoryInfo directoryInfo2 in new DirectoryInfo(map_dir + @"/GPSFS_Extracted").GetDirectories())
-                    {
-                        foreach (DirectoryInfo directoryInfo3 in directoryInfo2.GetDirectories())
-                        {
-                            if (directoryInfo3.GetFiles().Length == 0)
-                            {
-                                directoryInfo3.Delete();
-                            }
-                        }
-                    }
-                }
-                catch
-                {
-                    directoryInfo.Delete(true);
-                    flag = false;
-                }
-                binaryReader.Close();
-            }
-            return flag;
-        }
-
-        /// <summary>
-        /// Unpacks a single-file container. Entries are absolute longs, so no file switching
-        /// occurs.
-        /// </summary>
-        public bool ExtractOldGPSFS(string map_dir)
-        {
-            bool flag = true;
-            if (!new DirectoryInfo(map_dir).Exists)
-            {
-                flag = false;
-            }
-            else if (!new FileInfo(map_dir + @"\GPSFS").Exists)
-            {
-                flag = false;
+                success = false;
             }
             DirectoryInfo extractDir = new DirectoryInfo(map_dir + @"\GPSFS_Extracted");
             if (extractDir.Exists)
             {
-                flag = false;
+                success = false;
             }
-            if (flag)
+            if (success)
             {
                 BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
                 try
@@ -986,7 +770,163 @@ namespace GMDL
                     long start_x = -1L;
                     long start_y = -1L;
                     long min_zoom = 0L;
-                    long lat_lon_on = -1L;
+                    long map_type = -1L;
+                    long total_tiles = -1L;
+                    // The eight tag bytes are read and not checked.
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    start_x = binaryReader.ReadInt64();
+                    start_y = binaryReader.ReadInt64();
+                    min_zoom = binaryReader.ReadInt64();
+                    map_type = binaryReader.ReadInt64();
+                    total_tiles = binaryReader.ReadInt64();
+                    // coords.txt is rewritten only when the header holds real coordinates and not
+                    // the -1 placeholders.
+                    if (start_x >= 0L && start_y >= 0L)
+                    {
+                        StreamWriter streamWriter = new StreamWriter(map_dir + @"/GPSFS_Extracted/coords.txt");
+                        streamWriter.WriteLine(start_x.ToString() + " " + start_y.ToString() + " " + min_zoom.ToString());
+                        streamWriter.Close();
+                    }
+                    string tileType;
+                    if (map_type == 0L)
+                    {
+                        tileType = "png";
+                    }
+                    else
+                    {
+                        tileType = "jpg";
+                    }
+                    DataTable dataTable = new DataTable();
+                    dataTable.Columns.Add("Location", typeof(string));
+                    dataTable.Columns.Add("IDXfile", typeof(int));
+                    dataTable.Columns.Add("IDXoffset", typeof(int));
+                    int largest_scale = 0;
+                    int tile_count = 0;
+                    // Recovers largest_scale by trying 1, 2, 3... until TotalTiles reaches the
+                    // stored count. Example: 84 gives 4, since 3 and 4 both give 84 but 4 is
+                    // reached first.
+                    while (tile_count < total_tiles)
+                    {
+                        largest_scale++;
+                        tile_count = Convert.ToInt32(this.TotalTiles(largest_scale));
+                    }
+                    for (int scale = 1; scale <= largest_scale; scale *= 2)
+                    {
+                        new DirectoryInfo(map_dir + @"/GPSFS_Extracted/" + scale.ToString() + "x").Create();
+                        for (int row = 0; row < largest_scale * 2 / scale; row++)
+                        {
+                            new DirectoryInfo(map_dir + @"/GPSFS_Extracted/" + scale.ToString() + "x/" + row.ToString("000")).Create();
+                            for (int col = 0; col < largest_scale * 2 / scale; col++)
+                            {
+                                DataRow dataRow = dataTable.NewRow();
+                                dataRow["Location"] = map_dir + @"/GPSFS_Extracted/" + scale.ToString() + "x/" + row.ToString("000") + "/" + scale.ToString() + "x" + row.ToString("000") + col.ToString("000") + "." + tileType;
+                                // The index is read in the same level, row, column order it was
+                                // written, so each entry pairs with its path.
+                                dataRow["IDXfile"] = binaryReader.ReadInt32();
+                                dataRow["IDXoffset"] = binaryReader.ReadInt32();
+                                dataTable.Rows.Add(dataRow);
+                            }
+                        }
+                    }
+                    DataRow endRow = dataTable.NewRow();
+                    endRow["Location"] = "";
+                    endRow["IDXfile"] = binaryReader.ReadInt32();
+                    endRow["IDXoffset"] = binaryReader.ReadInt32();
+                    dataTable.Rows.Add(endRow);
+                    int file_index = 0;
+                    // The reader is still positioned just after the index in GPSFS, which is where
+                    // the first tile starts. Tiles are read sequentially, so no seeking is needed.
+                    for (int j = 0; j < total_tiles; j++)
+                    {
+                        // Offsets of 0 or more are real tiles, and 0 is a tile that opens a new
+                        // file.
+                        if ((int)dataTable.Rows[j]["IDXoffset"] >= 0)
+                        {
+                            // Moving to the next data file starts reading at its byte 0, which
+                            // matches offset 0 for the first tile there. It comes first, so a
+                            // tile that runs to the end of its file is measured in that file.
+                            if (file_index != (int)dataTable.Rows[j]["IDXfile"])
+                            {
+                                file_index = (int)dataTable.Rows[j]["IDXfile"];
+                                binaryReader.Close();
+                                binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + file_index.ToString(), FileMode.Open));
+                            }
+                            int size;
+                            if ((int)dataTable.Rows[j + 1]["IDXoffset"] > 0)
+                            {
+                                size = (int)dataTable.Rows[j + 1]["IDXoffset"] - (int)dataTable.Rows[j]["IDXoffset"];
+                            }
+                            else if ((int)dataTable.Rows[j + 1]["IDXoffset"] < 0)
+                            {
+                                size = (int)dataTable.Rows[j + 1]["IDXoffset"] * -1;
+                            }
+                            else
+                            {
+                                size = Convert.ToInt32(binaryReader.BaseStream.Length) - (int)dataTable.Rows[j]["IDXoffset"];
+                            }
+                            File.WriteAllBytes((string)dataTable.Rows[j]["Location"], binaryReader.ReadBytes(size));
+                        }
+                    }
+                    // Row folders whose tiles were all missing are removed after extraction.
+                    foreach (DirectoryInfo scaleDir in new DirectoryInfo(map_dir + @"/GPSFS_Extracted").GetDirectories())
+                    {
+                        foreach (DirectoryInfo rowDir in scaleDir.GetDirectories())
+                        {
+                            if (rowDir.GetFiles().Length == 0)
+                            {
+                                rowDir.Delete();
+                            }
+                        }
+                    }
+                }
+                catch
+                {
+                    extractDir.Delete(true);
+                    success = false;
+                }
+                binaryReader.Close();
+            }
+            return success;
+        }
+
+        /// <summary>
+        /// Unpacks a single-file container. Entries are absolute longs, so no file switching
+        /// occurs.
+        /// </summary>
+        public bool ExtractOldGPSFS(string map_dir)
+        {
+            bool success = true;
+            if (!new DirectoryInfo(map_dir).Exists)
+            {
+                success = false;
+            }
+            else if (!new FileInfo(map_dir + @"\GPSFS").Exists)
+            {
+                success = false;
+            }
+            DirectoryInfo extractDir = new DirectoryInfo(map_dir + @"\GPSFS_Extracted");
+            if (extractDir.Exists)
+            {
+                success = false;
+            }
+            if (success)
+            {
+                BinaryReader binaryReader = new BinaryReader(new FileStream(map_dir + @"/GPSFS", FileMode.Open));
+                try
+                {
+                    extractDir.Create();
+                    string header = "";
+                    long start_x = -1L;
+                    long start_y = -1L;
+                    long min_zoom = 0L;
+                    long map_type = -1L;
                     long total_tiles = -1L;
                     header += binaryReader.ReadChar();
                     header += binaryReader.ReadChar();
@@ -999,7 +939,7 @@ namespace GMDL
                     start_x = binaryReader.ReadInt64();
                     start_y = binaryReader.ReadInt64();
                     min_zoom = binaryReader.ReadInt64();
-                    lat_lon_on = binaryReader.ReadInt64();
+                    map_type = binaryReader.ReadInt64();
                     total_tiles = binaryReader.ReadInt64();
                     if (start_x >= 0L && start_y >= 0L)
                     {
@@ -1008,7 +948,7 @@ namespace GMDL
                         streamWriter.Close();
                     }
                     string tileType;
-                    if (lat_lon_on == 0L)
+                    if (map_type == 0L)
                     {
                         tileType = "png";
                     }
@@ -1080,11 +1020,11 @@ namespace GMDL
                 catch
                 {
                     extractDir.Delete(true);
-                    flag = false;
+                    success = false;
                 }
                 binaryReader.Close();
             }
-            return flag;
+            return success;
         }
 
         /// <summary>
@@ -1103,25 +1043,25 @@ namespace GMDL
             {
                 combinedZoomString = " all";
             }
-            bool flag = true;
+            bool success = true;
             if (!new DirectoryInfo(map_dir).Exists)
             {
-                flag = false;
+                success = false;
             }
             else if (!new FileInfo(map_dir + @"/GPSFS").Exists)
             {
-                flag = false;
+                success = false;
             }
             // An existing tiles folder blocks the run only when every tile is to be written.
-            DirectoryInfo directoryInfo = new DirectoryInfo(map_dir + @"/tiles");
+            DirectoryInfo tilesDir = new DirectoryInfo(map_dir + @"/tiles");
             if (create_files)
             {
-                if (directoryInfo.Exists)
+                if (tilesDir.Exists)
                 {
-                    flag = false;
+                    success = false;
                 }
             }
-            if (flag)
+            if (success)
             {
                 // The writer is opened only when an overlay is wanted, so an earlier run's overlay
                 // file stays otherwise.
@@ -1132,67 +1072,67 @@ namespace GMDL
                 {
                     if (create_files || only_specified)
                     {
-                        directoryInfo.Create();
+                        tilesDir.Create();
                     }
                     if (create_overlay)
                     {
                         streamWriter = new StreamWriter(map_dir + @"/overlay" + combinedZoomString + ".kml");
                         // The overlay name is the last path segment of map_dir without a trailing
                         // backslash or a leading underscore.
-                        string text = map_dir;
-                        if (text.EndsWith(@"\"))
+                        string overlay_name = map_dir;
+                        if (overlay_name.EndsWith(@"\"))
                         {
-                            text = text.Substring(0, text.Length - 1);
+                            overlay_name = overlay_name.Substring(0, overlay_name.Length - 1);
                         }
-                        if (text.IndexOf(@"\") != -1)
+                        if (overlay_name.IndexOf(@"\") != -1)
                         {
-                            text = text.Substring(text.LastIndexOf(@"\") + 1, text.Length - 1 - text.LastIndexOf(@"\"));
+                            overlay_name = overlay_name.Substring(overlay_name.LastIndexOf(@"\") + 1, overlay_name.Length - 1 - overlay_name.LastIndexOf(@"\"));
                         }
-                        if (text.StartsWith("_"))
+                        if (overlay_name.StartsWith("_"))
                         {
-                            text = text.Substring(1, text.Length - 1);
+                            overlay_name = overlay_name.Substring(1, overlay_name.Length - 1);
                         }
                         streamWriter.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
                         streamWriter.WriteLine("<kml xmlns=\"http://earth.google.com/kml/2.1\">");
                         streamWriter.WriteLine("<Folder>");
-                        streamWriter.WriteLine("<name>" + text + "</name>");
+                        streamWriter.WriteLine("<name>" + overlay_name + "</name>");
                         streamWriter.WriteLine("<description>" + (pre_path + " tile overlay").Trim() + "</description>");
                     }
-                    string a = "";
-                    long num = -1L;
-                    long num2 = -1L;
-                    long num3 = 0L;
-                    long num4 = -1L;
-                    long num5 = -1L;
-                    a += binaryReader.ReadChar();
-                    a += binaryReader.ReadChar();
-                    a += binaryReader.ReadChar();
-                    a += binaryReader.ReadChar();
-                    a += binaryReader.ReadChar();
-                    a += binaryReader.ReadChar();
-                    a += binaryReader.ReadChar();
-                    a += binaryReader.ReadChar();
-                    num = binaryReader.ReadInt64();
-                    num2 = binaryReader.ReadInt64();
-                    num3 = binaryReader.ReadInt64();
-                    num4 = binaryReader.ReadInt64();
-                    num5 = binaryReader.ReadInt64();
-                    int num6 = 0;
-                    int num7 = 0;
+                    string header = "";
+                    long start_x = -1L;
+                    long start_y = -1L;
+                    long min_zoom = 0L;
+                    long map_type = -1L;
+                    long total_tiles = -1L;
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    header += binaryReader.ReadChar();
+                    start_x = binaryReader.ReadInt64();
+                    start_y = binaryReader.ReadInt64();
+                    min_zoom = binaryReader.ReadInt64();
+                    map_type = binaryReader.ReadInt64();
+                    total_tiles = binaryReader.ReadInt64();
+                    int tile_x = 0;
+                    int tile_y = 0;
                     // Without coordinates, tiles are numbered from x 0, y 0.
-                    if (num >= 0L && num2 >= 0L)
+                    if (start_x >= 0L && start_y >= 0L)
                     {
-                        num6 = Convert.ToInt32(num);
-                        num7 = Convert.ToInt32(num2);
+                        tile_x = Convert.ToInt32(start_x);
+                        tile_y = Convert.ToInt32(start_y);
                     }
 
-                    string text2 = "jpg";
-                    if (num4 == 0L)
+                    string tileType = "jpg";
+                    if (map_type == 0L)
                     {
-                        text2 = "png";
+                        tileType = "png";
                     }
 
-                    string imageType = "iGESO" + text2 + map_dir;
+                    string imageType = "iGESO" + tileType + map_dir;
 
                     DataTable dataTable = new DataTable();
                     dataTable.Columns.Add("Location", typeof(string));
@@ -1202,101 +1142,79 @@ namespace GMDL
                     dataTable.Columns.Add("y", typeof(int));
                     dataTable.Columns.Add("z", typeof(int));
                     dataTable.Columns.Add("path", typeof(string));
-                    int num8 = 0;
-                    int num9 = 0;
-                    while (num9 < num5)
+                    int largest_scale = 0;
+                    int tile_count = 0;
+                    while (tile_count < total_tiles)
                     {
-                        num8++;
-                        num9 = Convert.ToInt32(this.TotalTiles(num8));
+                        largest_scale++;
+                        tile_count = Convert.ToInt32(this.TotalTiles(largest_scale));
                     }
                     // Without coordinates, the finest directory is log2(largest_scale) + 1.
                     // Example: largest 4 gives 3. With coordinates it is 17 minus the stored zoom.
-                    int num10 = 0;
-                    while ((int)Math.Pow(2.0, (double)num10) != num8)
+                    int zoom_dir = 0;
+                    while ((int)Math.Pow(2.0, zoom_dir) != largest_scale)
                     {
-                        num10++;
+                        zoom_dir++;
                     }
-                    num10++;
-                    if (num >= 0L && num2 >= 0L)
+                    zoom_dir++;
+                    if (start_x >= 0L && start_y >= 0L)
                     {
-                        num10 = 17 - Convert.ToInt32(num3);
+                        zoom_dir = 17 - Convert.ToInt32(min_zoom);
                     }
-                    int num11 = 1;
-                    while (num11 <= num8)
+                    for (int scale = 1; scale <= largest_scale; scale *= 2)
                     {
                         // A level's directory is made when all tiles are written, or when it is
                         // the one zoom requested. Zoom is 17 minus the directory number.
-                        if (create_files || (only_specified && 17 - num10 == one_zoom))
+                        if (create_files || (only_specified && 17 - zoom_dir == one_zoom))
                         {
-                            new DirectoryInfo(map_dir + @"/tiles/" + num10.ToString()).Create();
+                            new DirectoryInfo(map_dir + @"/tiles/" + zoom_dir.ToString()).Create();
                         }
-                        bool flag3 = true;
-                        for (int i = 0; i < num8 * 2 / num11; i++)
+                        bool first_row = true;
+                        for (int row = 0; row < largest_scale * 2 / scale; row++)
                         {
-                            int num12 = 0;
-                            while (num12 < num8 * 2 / num11)
+                            for (int col = 0; col < largest_scale * 2 / scale; col++)
                             {
                                 // Column folders depend only on x, so they are created during the
                                 // first row pass only.
-                                if ((create_files || (only_specified && 17 - num10 == one_zoom)) && flag3)
+                                if ((create_files || (only_specified && 17 - zoom_dir == one_zoom)) && first_row)
                                 {
-                                    new DirectoryInfo(string.Concat(new string[]
-                                    {
-                                    map_dir,
-                                    @"/tiles/",
-                                    num10.ToString(),
-                                    "/",
-                                    (num6 + num12).ToString()
-                                    })).Create();
+                                    new DirectoryInfo(map_dir + @"/tiles/" + zoom_dir.ToString() + "/" + (tile_x + col).ToString()).Create();
                                 }
                                 DataRow dataRow = dataTable.NewRow();
-                                dataRow["Location"] = string.Concat(new string[]
-                                {
-                                    map_dir,
-                                    @"/tiles/",
-                                    num10.ToString(),
-                                    "/",
-                                    (num6 + num12).ToString(),
-                                    "/",
-                                    (num7 + i).ToString(),
-                                    ".",
-                                    text2
-                                });
+                                dataRow["Location"] = map_dir + @"/tiles/" + zoom_dir.ToString() + "/" + (tile_x + col).ToString() + "/" + (tile_y + row).ToString() + "." + tileType;
 
                                 dataRow["IDXfile"] = binaryReader.ReadInt32();
                                 dataRow["IDXoffset"] = binaryReader.ReadInt32();
                                 // Tile coordinates are kept per row for the overlay and for the
                                 // super overlay, which work in x/y/zoom terms.
-                                dataRow["x"] = num6 + num12;
-                                dataRow["y"] = num7 + i;
-                                dataRow["z"] = 17 - num10;
+                                dataRow["x"] = tile_x + col;
+                                dataRow["y"] = tile_y + row;
+                                dataRow["z"] = 17 - zoom_dir;
 
-                                dataRow["path"] = "tiles/" + num10.ToString() + "/" + (num6 + num12).ToString() + "/" + (num7 + i).ToString() + "." + text2;
+                                dataRow["path"] = "tiles/" + zoom_dir.ToString() + "/" + (tile_x + col).ToString() + "/" + (tile_y + row).ToString() + "." + tileType;
 
                                 dataTable.Rows.Add(dataRow);
-                                num12++;
                             }
-                            flag3 = false;
+                            first_row = false;
                         }
                         // Moving to a coarser level lowers the directory number and halves the
                         // tile origin, mirroring the site packer.
-                        num10--;
-                        num6 /= 2;
-                        num7 /= 2;
-                        num11 *= 2;
+                        zoom_dir--;
+                        tile_x /= 2;
+                        tile_y /= 2;
                     }
 
-                    DataRow dataRow2 = dataTable.NewRow();
-                    dataRow2["Location"] = "";
-                    dataRow2["IDXfile"] = binaryReader.ReadInt32();
-                    dataRow2["IDXoffset"] = binaryReader.ReadInt32();
-                    dataTable.Rows.Add(dataRow2);
-                    int num13 = 0;
-                    int num14 = -99;
+                    DataRow endRow = dataTable.NewRow();
+                    endRow["Location"] = "";
+                    endRow["IDXfile"] = binaryReader.ReadInt32();
+                    endRow["IDXoffset"] = binaryReader.ReadInt32();
+                    dataTable.Rows.Add(endRow);
+                    int file_index = 0;
+                    int folder_zoom = -99;
 
                     // Tiles are read sequentially from just after the index, as in ExtractGPSFS.
                     // Skipped tiles are stepped over so later offsets stay aligned.
-                    for (int j = 0; j < num5; j++)
+                    for (int j = 0; j < total_tiles; j++)
                     {
                         if ((int)dataTable.Rows[j]["IDXoffset"] >= 0)
                         {
@@ -1304,32 +1222,32 @@ namespace GMDL
                             // runs never touch the data files.
                             if (create_files || only_specified)
                             {
-                                if (num13 != (int)dataTable.Rows[j]["IDXfile"])
+                                if (file_index != (int)dataTable.Rows[j]["IDXfile"])
                                 {
-                                    num13 = (int)dataTable.Rows[j]["IDXfile"];
+                                    file_index = (int)dataTable.Rows[j]["IDXfile"];
                                     binaryReader.Close();
-                                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + num13.ToString(), FileMode.Open));
+                                    binaryReader = new BinaryReader(new FileStream(map_dir + "/GPSFS" + file_index.ToString(), FileMode.Open));
                                 }
-                                int num16;
+                                int size;
                                 if ((int)dataTable.Rows[j + 1]["IDXoffset"] > 0)
                                 {
-                                    num16 = (int)dataTable.Rows[j + 1]["IDXoffset"] - (int)dataTable.Rows[j]["IDXoffset"];
+                                    size = (int)dataTable.Rows[j + 1]["IDXoffset"] - (int)dataTable.Rows[j]["IDXoffset"];
                                 }
                                 else if ((int)dataTable.Rows[j + 1]["IDXoffset"] < 0)
                                 {
-                                    num16 = (int)dataTable.Rows[j + 1]["IDXoffset"] * -1;
+                                    size = (int)dataTable.Rows[j + 1]["IDXoffset"] * -1;
                                 }
                                 else
                                 {
-                                    num16 = Convert.ToInt32(binaryReader.BaseStream.Length) - (int)dataTable.Rows[j]["IDXoffset"];
+                                    size = Convert.ToInt32(binaryReader.BaseStream.Length) - (int)dataTable.Rows[j]["IDXoffset"];
                                 }
                                 if (create_files || (only_specified && (int)dataTable.Rows[j]["z"] == one_zoom))
                                 {
-                                    File.WriteAllBytes((string)dataTable.Rows[j]["Location"], binaryReader.ReadBytes(Convert.ToInt32(num16)));
+                                    File.WriteAllBytes((string)dataTable.Rows[j]["Location"], binaryReader.ReadBytes(size));
                                 }
                                 else
                                 {
-                                    binaryReader.BaseStream.Position += (long)num16;
+                                    binaryReader.BaseStream.Position += size;
                                 }
                             }
                             if (create_overlay)
@@ -1339,21 +1257,21 @@ namespace GMDL
                                     // The tile's corner at (x, y) gives its north and west edges,
                                     // and the corner at (x + 1, y + 1) gives its south and east
                                     // edges.
-                                    decimal[] latLong = latLonXYcalcs.getLatLong((int)dataTable.Rows[j]["x"], (int)dataTable.Rows[j]["y"], (int)dataTable.Rows[j]["z"]);
-                                    decimal d = latLong[1];
-                                    decimal d2 = latLong[0];
-                                    decimal[] latLong2 = latLonXYcalcs.getLatLong((int)dataTable.Rows[j]["x"] + 1, (int)dataTable.Rows[j]["y"] + 1, (int)dataTable.Rows[j]["z"]);
-                                    decimal d3 = latLong2[1];
-                                    decimal d4 = latLong2[0];
+                                    decimal[] nw = latLonXYcalcs.getLatLong((int)dataTable.Rows[j]["x"], (int)dataTable.Rows[j]["y"], (int)dataTable.Rows[j]["z"]);
+                                    decimal north = nw[1];
+                                    decimal west = nw[0];
+                                    decimal[] se = latLonXYcalcs.getLatLong((int)dataTable.Rows[j]["x"] + 1, (int)dataTable.Rows[j]["y"] + 1, (int)dataTable.Rows[j]["z"]);
+                                    decimal south = se[1];
+                                    decimal east = se[0];
                                     // Each new zoom level opens its own folder, and the previous
                                     // one is closed. -99 marks that no level folder is open yet.
-                                    if (num14 != (int)dataTable.Rows[j]["z"])
+                                    if (folder_zoom != (int)dataTable.Rows[j]["z"])
                                     {
-                                        if (num14 != -99)
+                                        if (folder_zoom != -99)
                                         {
                                             streamWriter.WriteLine("</Folder>");
                                         }
-                                        num14 = (int)dataTable.Rows[j]["z"];
+                                        folder_zoom = (int)dataTable.Rows[j]["z"];
                                         streamWriter.WriteLine("<Folder>");
                                         streamWriter.WriteLine("<name>zoom = " + dataTable.Rows[j]["z"].ToString() + "</name>");
                                     }
@@ -1364,10 +1282,10 @@ namespace GMDL
                                     streamWriter.WriteLine("<href>" + pre_path + (string)dataTable.Rows[j]["path"] + "</href>");
                                     streamWriter.WriteLine("</Icon>");
                                     streamWriter.WriteLine("<LatLonBox>");
-                                    streamWriter.WriteLine("<north>" + d.ToString() + "</north>");
-                                    streamWriter.WriteLine("<south>" + d3.ToString() + "</south>");
-                                    streamWriter.WriteLine("<east>" + d4.ToString() + "</east>");
-                                    streamWriter.WriteLine("<west>" + d2.ToString() + "</west>");
+                                    streamWriter.WriteLine("<north>" + north.ToString() + "</north>");
+                                    streamWriter.WriteLine("<south>" + south.ToString() + "</south>");
+                                    streamWriter.WriteLine("<east>" + east.ToString() + "</east>");
+                                    streamWriter.WriteLine("<west>" + west.ToString() + "</west>");
                                     streamWriter.WriteLine("<rotation>0</rotation>");
                                     streamWriter.WriteLine("</LatLonBox>");
                                     streamWriter.WriteLine("</GroundOverlay>");
@@ -1388,13 +1306,13 @@ namespace GMDL
                     }
                     if (create_files || only_specified)
                     {
-                        foreach (DirectoryInfo directoryInfo2 in new DirectoryInfo(map_dir + @"/tiles").GetDirectories())
+                        foreach (DirectoryInfo zoomDir in new DirectoryInfo(map_dir + @"/tiles").GetDirectories())
                         {
-                            foreach (DirectoryInfo directoryInfo3 in directoryInfo2.GetDirectories())
+                            foreach (DirectoryInfo xDir in zoomDir.GetDirectories())
                             {
-                                if (directoryInfo3.GetFiles().Length == 0)
+                                if (xDir.GetFiles().Length == 0)
                                 {
-                                    directoryInfo3.Delete();
+                                    xDir.Delete();
                                 }
                             }
                         }
@@ -1423,15 +1341,15 @@ namespace GMDL
                         streamWriter.Close();
                         new FileInfo(map_dir + @"/overlay" + combinedZoomString + ".kml").Delete();
                     }
-                    if (create_files && Directory.Exists(directoryInfo.FullName))
+                    if (create_files && Directory.Exists(tilesDir.FullName))
                     {
-                        directoryInfo.Delete(true);
+                        tilesDir.Delete(true);
                     }
-                    flag = false;
+                    success = false;
                 }
                 binaryReader.Close();
             }
-            return flag;
+            return success;
         }
     }
 }
