@@ -343,11 +343,11 @@ namespace GMDL
 			{
 				//read header and type
 				string header = "";
-				long TOT = -1;
-				long MAX = -1;
-				long lol = 0;
-				long julie = -1;
-				long IMHO = -1;
+				long StartX = -1;
+				long StartY = -1;
+				long OneZoomL = 0;
+				long MapTypeL = -1;
+				long PotentialL = -1;
 				header += gpsfs.ReadChar();
 				header += gpsfs.ReadChar();
 				header += gpsfs.ReadChar();
@@ -356,18 +356,18 @@ namespace GMDL
 				header += gpsfs.ReadChar();
 				header += gpsfs.ReadChar();
 				header += gpsfs.ReadChar();
-				TOT = gpsfs.ReadInt64();
-				MAX = gpsfs.ReadInt64();
-				lol = gpsfs.ReadInt64();
-				julie = gpsfs.ReadInt64();
-				IMHO = gpsfs.ReadInt64();
-				// IMHO is used as the number of tiles to process, so the index loop and the
+				StartX = gpsfs.ReadInt64();
+				StartY = gpsfs.ReadInt64();
+				OneZoomL = gpsfs.ReadInt64();
+				MapTypeL = gpsfs.ReadInt64();
+				PotentialL = gpsfs.ReadInt64();
+				// PotentialL is used as the number of tiles to process, so the index loop and the
 				// progress percentage both depend on it.
-				Potential.Text = IMHO.ToString();
+				Potential.Text = PotentialL.ToString();
 				
 				// Only a zero in this header field selects png; any other value selects jpg, and
 				// the extension is baked into every Location string.
-				if(julie == 0)
+				if(MapTypeL == 0)
 					MapType.Text = "png";
 				else
 					MapType.Text = "jpg";
@@ -379,9 +379,9 @@ namespace GMDL
 				//get max depth (the simple way... but good for big maps~)
 				int maxDepth = 0;
 				int tiles = 0;
-				// Grows maxDepth until TotalTiles reaches IMHO, so maxDepth is the smallest depth
+				// Grows maxDepth until TotalTiles reaches PotentialL, so maxDepth is the smallest depth
 				// whose tile count covers the archive.
-				while(tiles < IMHO)
+				while(tiles < PotentialL)
 				{
 					maxDepth++;
 					tiles = Convert.ToInt32(g.TotalTiles(maxDepth));
@@ -409,7 +409,7 @@ namespace GMDL
 				Application.DoEvents();
 				
 				//iterate through IDX and read all the BMPS :D
-				int prev_bmp_id = 0;
+				int prev_file_id = 0;
 				int TilesSpecified = 0;
 				int TilesEmpty = 0;
 				int TilesError = 0;
@@ -417,7 +417,7 @@ namespace GMDL
 				int tile_size;
 
 				//start the grind~
-				for(int i = 0; i<(IMHO); i++){ 
+				for(int i = 0; i<PotentialL; i++){ 
 					// A negative offset marks an empty tile, which is counted and never read.
 					if((int)IDX.Rows[i]["IDXoffset"] >= 0){ //if tile not empty...
 
@@ -425,10 +425,10 @@ namespace GMDL
 						// reopened when the file number changes, so consecutive tiles in one file
 						// are read sequentially without seeking. It is reopened before the size
 						// is worked out, so a tile that runs to the end is measured in its file.
-						if(prev_bmp_id != (int)IDX.Rows[i]["IDXfile"]){
-							prev_bmp_id = (int)IDX.Rows[i]["IDXfile"];
+						if(prev_file_id != (int)IDX.Rows[i]["IDXfile"]){
+							prev_file_id = (int)IDX.Rows[i]["IDXfile"];
 							gpsfs.Close();
-							gpsfs = new BinaryReader(new FileStream(map_name.Text+"/GPSFS"+prev_bmp_id, FileMode.Open));
+							gpsfs = new BinaryReader(new FileStream(map_name.Text+"/GPSFS"+prev_file_id, FileMode.Open));
 						}
 						// Tile size comes from the next entry: a positive next offset gives the
 						// difference, a negative one is negated, and zero means the tile runs to
@@ -445,13 +445,13 @@ namespace GMDL
 						{
 							// Any decode failure is counted as bad and both the row and its
 							// successor go to the error grid, since the size came from the pair.
-							Bitmap frog = new Bitmap(new MemoryStream(gpsfs.ReadBytes(Convert.ToInt32(tile_size))));
+							Bitmap bmp = new Bitmap(new MemoryStream(gpsfs.ReadBytes(tile_size)));
 							if(ShowTiles.Checked){
 								Image shown = tile.Image;
-								tile.Image = frog;
+								tile.Image = bmp;
 								if(shown != null) shown.Dispose();
 							}
-							else frog.Dispose();
+							else bmp.Dispose();
 							TilesGood++;
 						}
 						catch 
@@ -470,12 +470,12 @@ namespace GMDL
 					Good.Text = TilesGood.ToString();
 					Bad.Text = TilesError.ToString();
 					// Example: after 50 of 200 tiles this gives "25% - ".
-					thisText = (100*(i+1)/(IMHO)).ToString("0")+"% - ";
+					thisText = (100*(i+1)/PotentialL).ToString("0")+"% - ";
 					// The window title keeps a single "NN% - " prefix: the old one is cut off at
 					// the percent sign before the new one is prepended.
 					if(this.Text.IndexOf("%") == -1) this.Text = thisText + this.Text;
 					else this.Text = thisText + this.Text.Substring(this.Text.IndexOf("%") + 4, this.Text.Length - 4 - this.Text.IndexOf("%"));
-					FilesDone.Text = thisText + (i+1).ToString()+" out of "+IMHO;
+					FilesDone.Text = thisText + (i+1).ToString()+" out of "+PotentialL;
 					// Pumps messages so the counters and tile preview repaint during the long
 					// loop.
 					Application.DoEvents();
@@ -503,12 +503,12 @@ namespace GMDL
 				return;
 			}
 
-			StreamWriter i = new StreamWriter(map_name.Text+"/index.txt");
+			StreamWriter sw = new StreamWriter(map_name.Text+"/index.txt");
 
-			foreach(DataRow eitch in IDX.Rows)
-				i.WriteLine(eitch["Location"].ToString()+","+eitch["IDXfile"].ToString()+","+eitch["IDXoffset"].ToString());
+			foreach(DataRow row in IDX.Rows)
+				sw.WriteLine(row["Location"].ToString()+","+row["IDXfile"].ToString()+","+row["IDXoffset"].ToString());
 
-			i.Close();
+			sw.Close();
 			MessageBox.Show("Saved to index.txt in the map directory");
 		}
 	}

@@ -78,14 +78,14 @@ namespace GMDL
             FilesDone.Text = "Opening File";
             Application.DoEvents();
 
-            // The archive header is 8 single characters followed by five Int64 values: LatS, LonS,
-            // OneZoom, map type and Potential. Index entries begin right after those 48 bytes.
+            // The archive header is 8 single characters followed by five Int64 values: StartX,
+            // StartY, OneZoom, map type and Potential. Index entries begin right after those 48 bytes.
             BinaryReader reader = new BinaryReader(new FileStream(map_name.Text + "/GPSFS", FileMode.Open));
             try
             {
                 string FileVersion = "";
-                long LatS = -1;
-                long LonS = -1;
+                long StartX = -1;
+                long StartY = -1;
                 long OneZoomL = 0;
                 long MapTypeL = -1;
                 long PotentialL = -1;
@@ -97,8 +97,8 @@ namespace GMDL
                 FileVersion = FileVersion + reader.ReadChar();
                 FileVersion = FileVersion + reader.ReadChar();
                 FileVersion = FileVersion + reader.ReadChar();
-                LatS = reader.ReadInt64();
-                LonS = reader.ReadInt64();
+                StartX = reader.ReadInt64();
+                StartY = reader.ReadInt64();
                 OneZoomL = reader.ReadInt64();
                 OneZoom.Text = OneZoomL.ToString();
                 MapTypeL = reader.ReadInt64();
@@ -306,8 +306,8 @@ namespace GMDL
         private int[] TileFileOffsetLength(int zoom, int x, int y)
         {
             int idx_offset = 0;
-            int file_offset = -1;
-            int length = -1;
+            int file_num = -1;
+            int offset = -1;
             
             int sz = 0;
             int i = 1;
@@ -330,38 +330,38 @@ namespace GMDL
                 {
                     // The first Int32 of an entry picks the data file and the second gives the
                     // byte position inside it.
-                    file_offset = BitConverter.ToInt32(IDXba, idx_offset * 8);
-                    length = BitConverter.ToInt32(IDXba, idx_offset * 8 + 4);
-                    if (length >= 0)
+                    file_num = BitConverter.ToInt32(IDXba, idx_offset * 8);
+                    offset = BitConverter.ToInt32(IDXba, idx_offset * 8 + 4);
+                    if (offset >= 0)
                     {
                         // A tile's size is taken from the position in the following entry, not
                         // stored directly.
-                        int file_offset_next = BitConverter.ToInt32(IDXba, (idx_offset + 1) * 8 + 4);
-                        if (file_offset_next > 0)
+                        int offset_next = BitConverter.ToInt32(IDXba, (idx_offset + 1) * 8 + 4);
+                        if (offset_next > 0)
                         {
-                            sz = file_offset_next - length;
+                            sz = offset_next - offset;
                         }
                         else
                             if (BitConverter.ToInt32(IDXba, (idx_offset + 1) * 8 + 4) < 0)
                             {
                                 // A negative next position is used as a size by its magnitude.
-                                sz = file_offset_next * -1;                                
+                                sz = offset_next * -1;                                
                             }
                             else
                             {
                                 // Data file 0 is the plain "GPSFS" file; file n is "GPSFS"
                                 // followed by n.
-                                string myFileStr = file_offset.ToString();
+                                string myFileStr = file_num.ToString();
                                 if (myFileStr == "0")
                                     myFileStr = "";
                                 // When the next position is 0, the tile runs to the end of its
                                 // data file.
-                                sz = Convert.ToInt32(new FileInfo(map_name.Text + "/GPSFS" + myFileStr).Length) - length;
+                                sz = Convert.ToInt32(new FileInfo(map_name.Text + "/GPSFS" + myFileStr).Length) - offset;
                             }
                     }
                 }
             }
-            return new int[] { file_offset, length, sz };
+            return new int[] { file_num, offset, sz };
         }
 
         private void sUP_Click(object sender, EventArgs e)
