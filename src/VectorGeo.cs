@@ -106,15 +106,13 @@ namespace GMDL
 				int FileCount = 0;
 				// This first pass only counts the files so the progress text can show "N of
 				// total".
-				foreach (FileInfo fi in new DirectoryInfo(StatCanDir.Text).GetFiles("*.gml"))
+				foreach (FileInfo fh in new DirectoryInfo(StatCanDir.Text).GetFiles("*.gml"))
 				{
-					FileInfo fh = fi;
 					FileCount += 1;
 				}
 				int FileDo = 0;
-				foreach (FileInfo fi in new DirectoryInfo(StatCanDir.Text).GetFiles("*.gml"))
+				foreach (FileInfo fh in new DirectoryInfo(StatCanDir.Text).GetFiles("*.gml"))
 				{
-					FileInfo fh = fi;
 					FileDo += 1;
 					StatCanProgress.Text = "On " + FileDo.ToString() + " of " + FileCount.ToString() + " " + fh.Name + " (loading)";
 					// This lets the form repaint the progress text before the long blocking load.
@@ -212,26 +210,26 @@ namespace GMDL
 		private decimal[] getXYdec(decimal lat, decimal lon, decimal zoom)
 		{
 			decimal degToRad = 0.0174532925199433m;
-			decimal mapSize = (decimal)256;
-			decimal levelOfDetail = (decimal)17;
+			decimal mapSize = 256;
+			decimal levelOfDetail = 17;
 			decimal worldPixelsPerDegreeLonAt0 = 0;
 			decimal worldPixelsPerRadianLatAt0 = 0;
 			decimal pixelCenterOfWorldAt0 = 0;
 			while (levelOfDetail >= zoom)
 			{
 				levelOfDetail -= 1;
-				worldPixelsPerDegreeLonAt0 = mapSize / (decimal)360;
+				worldPixelsPerDegreeLonAt0 = mapSize / 360;
 				worldPixelsPerRadianLatAt0 = mapSize / (decimal)(2 * Math.PI);
-				pixelCenterOfWorldAt0 = mapSize / (decimal)2;
+				pixelCenterOfWorldAt0 = mapSize / 2;
 				mapSize *= 2;
 			}
 			decimal adjustedLon = pixelCenterOfWorldAt0 + lon * worldPixelsPerDegreeLonAt0;
-			decimal x = adjustedLon / (decimal)256;
+			decimal x = adjustedLon / 256;
 			decimal sinLatitude = (decimal)Math.Sin((double)(lat * degToRad));
 			// A latitude of exactly +90 or -90 makes sinLatitude 1 or -1, and the decimal division
 			// then throws DivideByZeroException.
-			decimal adjustedLat = pixelCenterOfWorldAt0 + (decimal)0.5 * (decimal)Math.Log((double)((1 + sinLatitude) / ((decimal)1 - sinLatitude))) * -1 * worldPixelsPerRadianLatAt0;
-			decimal y = adjustedLat / (decimal)256;
+			decimal adjustedLat = pixelCenterOfWorldAt0 + 0.5m * (decimal)Math.Log((double)((1 + sinLatitude) / (1 - sinLatitude))) * -1 * worldPixelsPerRadianLatAt0;
+			decimal y = adjustedLat / 256;
 			decimal[] ret = new decimal[2];
 			ret[0] = x;
 			ret[1] = y;
