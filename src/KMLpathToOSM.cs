@@ -17,16 +17,16 @@ namespace GMDL
         private void SetKML_Click(object sender, EventArgs e)
         {
             string CurDir = Directory.GetCurrentDirectory();
-            OpenFileDialog SaveFinal = new OpenFileDialog();
-            SaveFinal.Filter = "KML File - Paths (*.kml)|*.kml";
-            SaveFinal.ShowDialog();
+            OpenFileDialog OFD = new OpenFileDialog();
+            OFD.Filter = "KML File - Paths (*.kml)|*.kml";
+            OFD.ShowDialog();
             // The file dialog can change the working directory; restoring it keeps relative paths
             // elsewhere resolving as before.
             Directory.SetCurrentDirectory(CurDir);
             // Cancelling leaves FileName empty, so the previous path stays.
-            if (SaveFinal.FileName != "")
+            if (OFD.FileName != "")
             {
-                FileMain.Text = SaveFinal.FileName;
+                FileMain.Text = OFD.FileName;
             }
         }
 

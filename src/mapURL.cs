@@ -1038,7 +1038,6 @@ namespace GMDL
             double ex = Proj[0];
             double ey = Proj[1];
 
-            WebClient wc = this.wc;
             // Unlike the other providers, this method makes a blocking network request on the
             // shared WebClient and returns an image address taken from the reply. Any network
             // failure throws out of MapByType.
