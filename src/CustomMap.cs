@@ -138,7 +138,7 @@ namespace GMDL {
                         processed_source=false;
                         // The preview is always 512x512. SourceImage_MouseDown relies on that when
                         // it maps clicks back to image pixels.
-                        SourceImage.Image = (Bitmap)source_image.GetThumbnailImage(512, 512, new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);
+                        SourceImage.Image = source_image.GetThumbnailImage(512, 512, new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);
                         Mzoom.Text ="";
                         string fn = new System.IO.FileInfo(OFD.FileName).Name;
                         // The file extension is cut at the last dot, and the map name gets a
@@ -338,7 +338,7 @@ namespace GMDL {
                                     string name = baseSize.ToString() + "x" + i.ToString("000") + k.ToString("000");
                                     string thisfile = map_name.Text + "/" + baseSize.ToString() + "x" + "/" + i.ToString("000") + "/" + name + jpg;
                                     Rectangle imagePart = new Rectangle(l, j, 256, 256);
-                                    Bitmap newImage = (Bitmap)sb.Clone(imagePart, sb.PixelFormat);
+                                    Bitmap newImage = sb.Clone(imagePart, sb.PixelFormat);
                                     if (outPNG.Checked)
                                         newImage.Save(thisfile, System.Drawing.Imaging.ImageFormat.Png);
                                     else
@@ -628,11 +628,11 @@ namespace GMDL {
                         toRect.Height=tempSrc2.Height;
                         toRect.X=cutLeft;
                         toRect.Y=cutTop;
-                        graphics.DrawImage((Bitmap)tempSrc2,toRect,fromRect,GraphicsUnit.Pixel);
+                        graphics.DrawImage(tempSrc2,toRect,fromRect,GraphicsUnit.Pixel);
                     }
                     tempSrc2.Dispose();
 
-                    SourceImage.Image=(Bitmap)source_image.GetThumbnailImage(512, 512, new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);                    
+                    SourceImage.Image=source_image.GetThumbnailImage(512, 512, new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);                    
                     string fn = new System.IO.FileInfo(OFD.FileName).Name;
                     fn = fn.Substring(0, fn.LastIndexOf(".")).Trim();
                     map_name.Text = "_" + fn;
@@ -788,11 +788,11 @@ namespace GMDL {
                             toRect.Height=TmpSourceImg.Height;
                             toRect.X=cutLeft;
                             toRect.Y=cutTop;
-                            graphics.DrawImage((Bitmap)TmpSourceImg,toRect,fromRect,GraphicsUnit.Pixel);
+                            graphics.DrawImage(TmpSourceImg,toRect,fromRect,GraphicsUnit.Pixel);
                         }
                         TmpSourceImg.Dispose();
 
-                        SourceImage.Image=(Bitmap)source_image.GetThumbnailImage(512, 512, new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);                    
+                        SourceImage.Image=source_image.GetThumbnailImage(512, 512, new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);                    
                         string fn = new System.IO.FileInfo(OFD.FileName).Name;
                         fn = fn.Substring(0, fn.LastIndexOf(".")).Trim();
                         map_name.Text = "_" + fn;

@@ -429,7 +429,7 @@ namespace GMDL
             {
                 // Any text that does not parse as an integer falls back to a jump of 1. The pan
                 // handlers parse the text again.
-                int aa = int.Parse(JumpTiles.Text);
+                int.Parse(JumpTiles.Text);
             }
             catch
             {
