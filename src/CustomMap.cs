@@ -619,9 +619,9 @@ namespace GMDL {
                     toRect.Width=source_image.Width;
                     toRect.Height=source_image.Height;
                     using(Graphics graphics=Graphics.FromImage(source_image)) {
-                        Brush bush0=new SolidBrush(Color.White);
-                        graphics.FillRectangle(bush0,toRect);
-                        bush0.Dispose();
+                        Brush brush=new SolidBrush(Color.White);
+                        graphics.FillRectangle(brush,toRect);
+                        brush.Dispose();
                         fromRect.Width=tempSrc2.Width;
                         fromRect.Height=tempSrc2.Height;
                         toRect.Width=tempSrc2.Width;
@@ -679,11 +679,11 @@ namespace GMDL {
                     tPy=source_image.Height-256;
             
                 Rectangle ri=new Rectangle(tPx-256,tPy-256,512,512);
-                Bitmap soup=source_image.Clone(ri,source_image.PixelFormat);
+                Bitmap crop=source_image.Clone(ri,source_image.PixelFormat);
             
-                CustomMapZoom cmz=new CustomMapZoom(soup);
+                CustomMapZoom cmz=new CustomMapZoom(crop);
                 cmz.ShowDialog();
-                soup.Dispose();
+                crop.Dispose();
             }
         }
 
@@ -779,9 +779,9 @@ namespace GMDL {
                         toRect.Width=source_image.Width;
                         toRect.Height=source_image.Height;
                         using(Graphics graphics=Graphics.FromImage(source_image)) {
-                            Brush bush0=new SolidBrush(Color.White);
-                            graphics.FillRectangle(bush0,toRect);
-                            bush0.Dispose();
+                            Brush brush=new SolidBrush(Color.White);
+                            graphics.FillRectangle(brush,toRect);
+                            brush.Dispose();
                             fromRect.Width=TmpSourceImg.Width;
                             fromRect.Height=TmpSourceImg.Height;
                             toRect.Width=TmpSourceImg.Width;

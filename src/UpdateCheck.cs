@@ -147,10 +147,10 @@ namespace GMDL
 
 			if(new FileInfo("config.txt").Exists)
 			{
-				StreamReader asd = new StreamReader("config.txt");
+				StreamReader sr = new StreamReader("config.txt");
 				// Spaces are stripped and case folded, so "update = 0" also disables the check.
-				if(asd.ReadToEnd().Replace(" ","").ToUpper().IndexOf("UPDATE=0") != -1) please = false;
-				asd.Close();
+				if(sr.ReadToEnd().Replace(" ","").ToUpper().IndexOf("UPDATE=0") != -1) please = false;
+				sr.Close();
 			}
 
 			if(please)

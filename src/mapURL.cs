@@ -1029,7 +1029,7 @@ namespace GMDL
             // The scale doubles with each zoom step. Example: zoom 3 gives 17000 and zoom 5 gives
             // 68000. Below zoom 3 the power is a fraction, and Convert.ToInt32 rounds it to the
             // nearest integer, halves to even, so zoom 2 gives 0.5 and then a scale of 0.
-            int ssss = ToporamaBase * Convert.ToInt32(Math.Pow(2, (zoom - 3)));
+            int scale = ToporamaBase * Convert.ToInt32(Math.Pow(2, (zoom - 3)));
             // The server is asked for a 256 by 256 image centred on the tile centre, projected
             // with ll2lcc.
             double lon = (lonF + lonT) / 2;
@@ -1041,7 +1041,7 @@ namespace GMDL
             // Unlike the other providers, this method makes a blocking network request on the
             // shared WebClient and returns an image address taken from the reply. Any network
             // failure throws out of MapByType.
-            string mapr = wc.DownloadString("http://atlas.nrcan.gc.ca/cgi-bin/mapserv?map=/home/atlas/mapdata/english/toporama.map&map_web_template=/home/atlas/mapdata/to_zope_new.html&scale=" + ssss.ToString() + "&mapxy=" + ex.ToString() + "%20" + ey.ToString() + "&layers=other_features%20million_grid%20t50k_grid%20grid_50k_3%20roads%20hydrography%20boundary%20builtup%20vegetation%20populated_places%20railway%20power_network%20manmade_features%20designated_areas%20water_features%20water_saturated_soils%20relief%20contours%20toponymy%20contour%20nodata_ntdb_50k%3F%3F%3F%3Fqt%3FA%F7%3F%3F%3F%FF%3F%3F&mapsize=256%20256");
+            string mapr = wc.DownloadString("http://atlas.nrcan.gc.ca/cgi-bin/mapserv?map=/home/atlas/mapdata/english/toporama.map&map_web_template=/home/atlas/mapdata/to_zope_new.html&scale=" + scale.ToString() + "&mapxy=" + ex.ToString() + "%20" + ey.ToString() + "&layers=other_features%20million_grid%20t50k_grid%20grid_50k_3%20roads%20hydrography%20boundary%20builtup%20vegetation%20populated_places%20railway%20power_network%20manmade_features%20designated_areas%20water_features%20water_saturated_soils%20relief%20contours%20toponymy%20contour%20nodata_ntdb_50k%3F%3F%3F%3Fqt%3FA%F7%3F%3F%3F%FF%3F%3F&mapsize=256%20256");
             // The image path starts at the second '/' after the first "image" in the reply. It
             // ends three characters after the next '.', so the extension is assumed to be three
             // letters.
